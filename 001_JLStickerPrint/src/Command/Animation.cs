@@ -1,0 +1,137 @@
+using System.Windows;
+using System.Windows.Media.Animation;
+using System.Windows.Media;
+using System.Windows.Threading;
+using System;
+using static System.Net.Mime.MediaTypeNames;
+
+namespace JL_StickerPrint.Command
+{
+
+    public class Animation
+    {
+
+        /// <summary>
+        /// Shows an element by sliding it in from an offset and fading from 0 to 1; direction 0 is
+        /// from above, 1 from the right, 2 from below, 3 from the left, anything else throws.
+        /// </summary>
+        public void Appear(FrameworkElement element, int direction = 0, int distance = 20, double duration = 0.3)
+        {
+            ObjectAnimationUsingKeyFrames ft = new ObjectAnimationUsingKeyFrames();
+            DiscreteObjectKeyFrame dokf = new DiscreteObjectKeyFrame(Visibility.Visible, KeyTime.FromTimeSpan(new TimeSpan(0, 0, 0)));
+            ft.KeyFrames.Add(dokf);
+            // Visibility is made Visible first so the slide and fade are seen from their start.
+            element.BeginAnimation(UIElement.VisibilityProperty, ft);
+            TranslateTransform translateTransform = new TranslateTransform();
+            // Replaces any existing RenderTransform on the element.
+            element.RenderTransform = translateTransform;
+            EasingFunctionBase easing = new PowerEase { EasingMode = EasingMode.EaseInOut, Power = 2 };
+            if (direction == 0)
+            {
+                DoubleAnimation Dy = new DoubleAnimation(-distance, 0, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.YProperty, Dy);
+            }
+            else if (direction == 1)
+            {
+                DoubleAnimation Dx = new DoubleAnimation(distance, 0,new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.XProperty, Dx);
+            }
+            else if (direction == 2)
+            {
+                DoubleAnimation Dy = new DoubleAnimation(distance, 0, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.YProperty, Dy);
+            }
+            else if (direction == 3)
+            {
+                DoubleAnimation Dx = new DoubleAnimation(-distance, 0, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.XProperty, Dx);
+            }
+            else throw new Exception("无效的方向！");
+
+            DoubleAnimation Da = new DoubleAnimation(0, 1, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+            element.BeginAnimation(UIElement.OpacityProperty, Da);
+        }
+
+        /// <summary>
+        /// Reverse of Appear: slides from the current offset to the given distance and fades to 0,
+        /// with a stronger easing power of 3.
+        /// </summary>
+        public void Disappear(FrameworkElement element, int direction = 0, int distance = 20, double duration = 0.3)
+        {
+            TranslateTransform translateTransform = new TranslateTransform();
+            element.RenderTransform = translateTransform;
+            EasingFunctionBase easing = new PowerEase { EasingMode = EasingMode.EaseInOut, Power = 3 };
+            if (direction == 0)
+            {
+                DoubleAnimation Dy = new DoubleAnimation(-distance, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.YProperty, Dy);
+            }
+            else if (direction == 1)
+            {
+                DoubleAnimation Dx = new DoubleAnimation(distance, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.XProperty, Dx);
+            }
+            else if (direction == 2)
+            {
+                DoubleAnimation Dy = new DoubleAnimation(distance, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.YProperty, Dy);
+            }
+            else if (direction == 3)
+            {
+                DoubleAnimation Dx = new DoubleAnimation(-distance, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+                translateTransform.BeginAnimation(TranslateTransform.XProperty, Dx);
+            }
+            else throw new Exception("无效的方向！");
+
+            DoubleAnimation Da = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
+            element.BeginAnimation(UIElement.OpacityProperty, Da);
+
+            // Hidden is applied at 1 second regardless of duration, so with the default 0.3 s the
+            // element stays visible but transparent until then; durations over 1 s are cut off.
+            ObjectAnimationUsingKeyFrames ft = new ObjectAnimationUsingKeyFrames();
+            DiscreteObjectKeyFrame dokf = new DiscreteObjectKeyFrame(Visibility.Hidden, KeyTime.FromTimeSpan(new TimeSpan(0, 0, 1)));
+            ft.KeyFrames.Add(dokf);
+            element.BeginAnimation(UIElement.VisibilityProperty, ft);
+        }
+
+        /// <summary>
+        /// 精细动画
+        /// </summary>
+        /// <param name="element">执行动画元素</param>
+        /// <param name="Sizefrom">大小开始</param>
+        /// <param name="Sizeto">大小结束</param>
+        /// <param name="anglefrom">角度开始</param>
+        /// <param name="angleto">角度结束</param>
+        /// <param name="time">动画时间</param>
+        /// <param name="completed">执行结束</param>
+        public void ScaleEasingAnimationShow(UIElement element, double Sizefrom, double Sizeto, int anglefrom, int angleto, TimeSpan time, EventHandler completed)
+        {
+            // The scale is applied before the translation in the group, so the X offset is not
+            // scaled.
+            TranslateTransform transform = new TranslateTransform();//移动
+
+            ScaleTransform scale = new ScaleTransform();//放大缩小
+            TransformGroup group = new TransformGroup();
+            group.Children.Add(scale);
+            group.Children.Add(transform);
+            element.RenderTransform = group;//设置缩放中心
+            element.RenderTransformOrigin = new Point(0.5, 0.5);
+
+            DoubleAnimation widthAnim = new DoubleAnimation() { From = Sizefrom, To = Sizeto, Duration = time };//大小动画
+
+
+
+            // Despite the parameter names, anglefrom/angleto drive the X translation, not a
+            // rotation.
+            DoubleAnimation dxy = new DoubleAnimation() { From = anglefrom, To = angleto, Duration = time };//坐标动画
+            transform.BeginAnimation(TranslateTransform.XProperty, dxy);//动画开始
+
+            // The completion handler is attached to the X-move animation; all animations share the
+            // same time, so it fires when the scaling ends too.
+            if (completed != null) dxy.Completed += completed;//事件结束时触发
+
+            scale.BeginAnimation(ScaleTransform.ScaleXProperty, widthAnim);//放大动画
+            scale.BeginAnimation(ScaleTransform.ScaleYProperty, widthAnim);//放大动画
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using Newtonsoft.Json;
+using System;
+using System.IO;
+using System.Net.Http;
+using System.Text;
+using System.Windows;
+using System.Xml;
+
+namespace Photo_APP
+{
+    /// <summary>
+    /// Interaction logic for MainWindow.xaml
+    /// </summary>
+    public partial class MainWindow : Window
+    {
+        private string ClientPath { get; set; }
+        private DownJson downJson { get; set; }
+        private double dbpro { get; set; }
+        private int fileindex { get; set; } = 1;
+        private int filecount { get; set; }
+
+        public MainWindow()
+        {
+            InitializeComponent();
+            string basepath = AppDomain.CurrentDomain.BaseDirectory;
+            string parentPath1 = Directory.GetParent(basepath).FullName;
+            string parentPath2 = Directory.GetParent(parentPath1).FullName;
+            ClientPath = parentPath2;
+            log("目录：" + ClientPath + @"\JL_StickerPrint.exe");
+        }
+        #region 服务器文件更新
+        private async void UpdateHttp()
+        {
+            string result = string.Empty;
+            using (HttpClient client = new HttpClient())
+            {
+                string Geturl = GetXMLNode("test", "DownUrl");
+                // 发送GET请求并获取响应
+                HttpResponseMessage reponse = await client.GetAsync(Geturl);
+
+                //读取响应内容
+                result = await reponse.Content.ReadAsStringAsync();
+
+                downJson = JsonConvert.DeserializeObject<DownJson>(result);
+                if (downJson != null && downJson.url != null)
+                {
+                    Down();
+                }
+            }
+        }
+        private async void Down()
+        {
+            try
+            {
+                using (HttpClient client = new HttpClient())
+                {
+                    // 下载文件
+                    HttpResponseMessage response = await client.GetAsync(downJson.url + "/files.txt");
+                    byte[] fileBytes = await response.Content.ReadAsByteArrayAsync();
+
+                    // 保存文件到本地目录
+                    File.WriteAllBytes(ClientPath + @"\files.txt", fileBytes);
+                    string[] files = File.ReadAllLines(ClientPath + @"\files.txt");
+                    filecount = files.Length;
+                    //进度条
+                    dbpro = 100.0 / files.Length;
+                    foreach (string file in files)
+                    {
+                        actionDown(downJson.url + "/package/" + file, ClientPath + @"\" + file);
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                throw;
+            }
+        }
+        private async void actionDown(string fileUrl, string localFilePath)
+        {
+            try
+            {
+                using (HttpClient client = new HttpClient())
+                {
+                    // 下载文件
+                    HttpResponseMessage response = await client.GetAsync(fileUrl);
+                    byte[] fileBytes = await response.Content.ReadAsByteArrayAsync();
+                    // 保存文件到本地目录
+                    File.WriteAllBytes(localFilePath, fileBytes);
+                    pro.Value = pro.Value + dbpro;
+                    if (fileindex == filecount)
+                    {
+                        System.Diagnostics.Process.Start(ClientPath + @"\JL_StickerPrint.exe");
+                        Close();
+                    }
+                    fileindex++;
+                }
+            }
+            catch (HttpRequestException ex)
+            {
+                Console.WriteLine("请求错误: " + ex.Message);
+            }
+
+        }
+        #endregion
+        public string GetXMLNode(string NodeName, string PretyName)
+        {
+            XmlDocument xmldoc = new XmlDocument();
+            string Res = string.Empty;
+            XmlReaderSettings rs = new XmlReaderSettings
+            {
+                IgnoreComments = true
+            };
+            using (XmlReader rd = XmlReader.Create(ClientPath + @"\Control.xml", rs))
+            {
+                xmldoc.Load(rd);
+            }
+            XmlElement xml = xmldoc.DocumentElement;
+            foreach (XmlElement node in xml.ChildNodes)
+            {
+                if (node.GetAttribute("name") == NodeName)
+                {
+                    foreach (XmlElement node2 in node.ChildNodes)
+                    {
+                        if (node2.Name == PretyName)
+                        {
+                            Res = node2.InnerText;
+                            break;
+                        }
+                    }
+
+                    break;
+                }
+            }
+            return Res;
+        }
+
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            UpdateHttp();
+        }
+
+
+        public void log(string logMessage)
+        {
+            try
+            {
+                string filepath = ClientPath;
+                filepath += @"\Updatelogs\" + DateTime.Now.Date.ToString("MM-dd") + @"\";
+                if (!Directory.Exists(filepath))
+                {
+                    Directory.CreateDirectory(filepath);
+                }
+                filepath = filepath + "log.txt";
+                StreamWriter streamWriter = new StreamWriter(filepath, true, Encoding.UTF8);
+                streamWriter.WriteLine(DateTime.Now);
+                streamWriter.WriteLine(logMessage);
+                streamWriter.Close();
+            }
+            catch (Exception) { }
+        }
+    }
+
+    public class DownJson
+    {
+        public int id { get; set; }
+        public Object versionCode { get; set; }
+        public string versionName { get; set; }
+        public string versionInfo { get; set; }
+        public Object clientVersionCode { get; set; }
+        public Object clientId { get; set; }
+        public DateTime dtime { get; set; }
+        public DateTime upTime { get; set; }
+        public int force { get; set; }
+        public string url { get; set; }
+        public string upTimeStr { get; set; }
+        public int deviceType { get; set; }
+        public int publish { get; set; }
+    }
+}
