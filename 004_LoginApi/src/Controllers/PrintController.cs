@@ -84,7 +84,7 @@ namespace LoginApi.Controllers
                         {
                             var filename2 = filename + "_" + DateTime.Now.ToString("fff");
                             PublickClass.log("SavePath+filename" + saveimgpath + "\\" + filename2 + ".png");
-                            img.Save(saveimgpath + "\\" + filename2 + "_" + i + ".png", img.RawFormat);
+                            img.Save(Path.Combine(saveimgpath, filename2 + "_" + i + ".png"), img.RawFormat);
                             
                         }
 

@@ -1,0 +1,1 @@
+<%@ Application Inherits="LoginApi.WebApiApplication" Language="C#" %>
