@@ -18,9 +18,6 @@ using System.Xml;
 using JL_StickerPrint.Model;
 using QRCoder;
 using System.Reflection;
-using JL_StickerPrint.Helper.HandleImage;
-using JL_StickerPrint.Helper;
-using HandyControl.Tools.Extension;
 
 namespace JL_StickerPrint.Command
 {

@@ -1,5 +1,3 @@
-using JL_StickerPrint.Helper;
-using JL_StickerPrint.ViewModel;
 using System;
 using System.Windows;
 using System.Windows.Controls;

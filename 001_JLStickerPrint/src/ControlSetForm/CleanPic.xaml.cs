@@ -241,9 +241,9 @@ namespace JL_StickerPrint.ControlSetForm
                 {
                     if (string.IsNullOrEmpty(numbimg.Text))
                     {
-                        QustionForm FQ2 = new QustionForm();
-                        FQ2.SetMSG("提示", "参数不能为空");
-                        FQ2.Show();
+                        QustionForm FQ1 = new QustionForm();
+                        FQ1.SetMSG("提示", "参数不能为空");
+                        FQ1.Show();
 
                         return;
                     }
