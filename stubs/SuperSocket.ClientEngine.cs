@@ -87,6 +87,10 @@ namespace SuperSocket.ClientEngine
             {
             }
             s.Close();
+            if (socket == s)
+            {
+                socket = null;
+            }
         }
 
         private class BufferStream : IBufferStream

@@ -199,7 +199,7 @@ namespace JL_StickerPrint
 
             return localIpv4;
         }
-        private void SetXML(string NodeName, string PretyName, string Value, string filename = "Control.xml")
+        private static void SetXML(string NodeName, string PretyName, string Value, string filename = "Control.xml")
         {
             try
             {
@@ -509,7 +509,7 @@ namespace JL_StickerPrint
             e.HasMorePages = false;
 
         }
-        private string GetPrintNO()
+        private static string GetPrintNO()
         {
             try
             {
@@ -524,7 +524,7 @@ namespace JL_StickerPrint
             }
         }
 
-        private int GetLinePaper()
+        private static int GetLinePaper()
         {
             int Number = 0;
             string skey = PublicHelp.ReadRegist("StickerPrint", "updatetime");
@@ -534,7 +534,7 @@ namespace JL_StickerPrint
             }
             return Number;
         }
-        private bool CheckPrint()
+        public static bool CheckPrint()
         {
             try
             {
