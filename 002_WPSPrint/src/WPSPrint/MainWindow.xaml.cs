@@ -87,6 +87,7 @@ namespace WPSPrint
             string Parentdir = System.IO.Directory.GetParent(basedir).FullName;
             ClientPath = System.IO.Directory.GetParent(Parentdir).FullName;
             GetRole();
+            LinkWebSocket();
             GetAIModel();
             converter = new XpsImage();
             open.IsChecked = true;
@@ -551,7 +552,7 @@ namespace WPSPrint
                 type = 1
             }).ToString();
             var buffer = Encoding.UTF8.GetBytes(Hearttest + char.ConvertFromUtf32(30));
-            if (ws != null && ws.State == WebSocketState.Connecting)
+            if (ws != null && ws.State == WebSocketState.Open)
             {
                 ws.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, CancellationToken.None);
             }
