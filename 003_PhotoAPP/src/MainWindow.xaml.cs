@@ -89,7 +89,7 @@ namespace Photo_APP
                     pro.Value = pro.Value + dbpro;
                     if (fileindex == filecount)
                     {
-                        System.Diagnostics.Process.Start(ClientPath + @"\JL_StickerPrint.exe");
+                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(ClientPath + @"\JL_StickerPrint.exe") { WorkingDirectory = ClientPath });
                         Close();
                     }
                     fileindex++;
