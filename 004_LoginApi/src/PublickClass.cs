@@ -50,8 +50,10 @@ namespace LoginApi
             try
             {
                 using (RegistryKey rsg = Registry.CurrentUser)
+                using (RegistryKey software = rsg.OpenSubKey("Software", true))
+                using (RegistryKey key = software.OpenSubKey(path, true))
                 {
-                    value = rsg.OpenSubKey("Software", true).OpenSubKey(path, true).GetValue(Value).ToString();//获取相对于root指定项的子项
+                    value = key.GetValue(Value).ToString();//获取相对于root指定项的子项
                 }
             }
             catch (Exception ex)
@@ -229,19 +231,25 @@ namespace LoginApi
         /// <param name="logMessage"></param>
         public static void log(string logMessage)
         {
-            
-            String applog = AppDomain.CurrentDomain.BaseDirectory;
-            string logFile = applog + "\\logs\\" + DateTime.Now.Date.ToString("MM-dd") + "\\";
-
-            if (!Directory.Exists(logFile))
+            lock (logLock)
             {
-                Directory.CreateDirectory(logFile);
+                String applog = AppDomain.CurrentDomain.BaseDirectory;
+                string logFile = applog + "\\logs\\" + DateTime.Now.Date.ToString("MM-dd") + "\\";
+
+                if (!Directory.Exists(logFile))
+                {
+                    Directory.CreateDirectory(logFile);
+                }
+                logFile += "log.txt";
+                StreamWriter sw = new StreamWriter(logFile, true, Encoding.UTF8);
+                sw.WriteLine(DateTime.Now);
+                sw.WriteLine(logMessage);
+                sw.Close();
             }
-            logFile += "log.txt";
-            StreamWriter sw = new StreamWriter(logFile, true, Encoding.UTF8);
-            sw.WriteLine(DateTime.Now);
-            sw.WriteLine(logMessage);
-            sw.Close();
         }
+        /// <summary>
+        /// 日志文件写入锁，同时到达的请求依次写入
+        /// </summary>
+        private static readonly object logLock = new object();
     }
 }

@@ -82,6 +82,15 @@ namespace LoginApi.Tests
         }
 
         [Fact]
+        public void Post_SetWhiteWithPathSeparator_SavesInImgeFile()
+        {
+            Assert.Equal("succes", Post(Body("abc", Png).Replace("noboundary", "white/edge")));
+
+            Assert.Equal(2, Directory.GetFiles(imgDir).Length);
+            Assert.Empty(Directory.GetDirectories(imgDir));
+        }
+
+        [Fact]
         public void ErrorPaths()
         {
             // 错误的 token

@@ -41,8 +41,9 @@ namespace LoginApi.Controllers
                         return "验证未通过";
                     }
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                PublickClass.log("处理错误+"+e.Message);
                 return null;
             }
         }
@@ -73,6 +74,7 @@ namespace LoginApi.Controllers
 
                         //写入内存
                         stream.Write(bytes, 0, bytes.Length);
+                        stream.Position = 0;
 
                         string filename = size + "_" + value.PrintNum + "_" + value.Cut + "_" + value.SetWhite + "_API" + Guid.NewGuid().ToString();
                         //读取流获取图片
@@ -84,7 +86,7 @@ namespace LoginApi.Controllers
                         {
                             var filename2 = filename + "_" + DateTime.Now.ToString("fff");
                             PublickClass.log("SavePath+filename" + saveimgpath + "\\" + filename2 + ".png");
-                            img.Save(Path.Combine(saveimgpath, filename2 + "_" + i + ".png"), img.RawFormat);
+                            img.Save(Path.Combine(saveimgpath, Path.GetFileName(filename2 + "_" + i + ".png")), img.RawFormat);
                             
                         }
 
