@@ -240,6 +240,10 @@ namespace JL_StickerPrint
                 {
                     SetXML(NodeName, PretyName, Value, "ControlBF.xml");
                 }
+                else
+                {
+                    PublicHelp.log("保存配置错误" + e.Message);
+                }
             }
 
         }
@@ -492,7 +496,7 @@ namespace JL_StickerPrint
                     PublicHelp.log("打印并切割测试：" + data1);
                 }
             }
-            catch (Exception ex) { }
+            catch (Exception ex) { PublicHelp.log("打印并切割测试失败" + ex.Message); }
         }
         private void PicturePrintDocument_PrintPage(object sender, PrintPageEventArgs e)
         {
@@ -715,19 +719,23 @@ namespace JL_StickerPrint
         {
             QustionForm qls = new QustionForm();
             qls.SetMSG("提示", "您确定要打开切割机服务吗", true);
-            qls.eventhandle += () =>
+            qls.eventhandle += async () =>
             {
                 try
                 {
                     string localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     string filePath = localPath + @"\Programs\project-quaneza\打印切割一体机.exe";
                     Process.Start(filePath);
-                    PublicHelp.client.ConnectAsync(new IPEndPoint(IPAddress.Loopback, int.Parse(PublicHelp.CutPort)));
+                    //切割机服务启动后才开始监听，连接被拒时每秒重试，最多10次
+                    for (int i = 0; i < 10 && !await PublicHelp.client.ConnectAsync(new IPEndPoint(IPAddress.Loopback, int.Parse(PublicHelp.CutPort))); i++)
+                    {
+                        await Task.Delay(1000);
+                    }
 
                 }
                 catch (Exception ex)
                 {
-
+                    PublicHelp.log("打开切割机服务失败" + ex.Message);
                 }
             };
             qls.Show();
@@ -742,7 +750,7 @@ namespace JL_StickerPrint
         {
             QustionForm qls = new QustionForm();
             qls.SetMSG("提示", "您确定要重启切割机服务吗", true);
-            qls.eventhandle += () =>
+            qls.eventhandle += async () =>
             {
                 if (PublicHelp.client.IsConnected)
                 {
@@ -753,7 +761,11 @@ namespace JL_StickerPrint
                     string localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     string filePath = localPath + @"\Programs\project-quaneza\打印切割一体机.exe";
                     Process.Start(filePath);
-                    PublicHelp.client.ConnectAsync(new IPEndPoint(IPAddress.Loopback, int.Parse(PublicHelp.CutPort)));
+                    //切割机服务启动后才开始监听，连接被拒时每秒重试，最多10次
+                    for (int i = 0; i < 10 && !await PublicHelp.client.ConnectAsync(new IPEndPoint(IPAddress.Loopback, int.Parse(PublicHelp.CutPort))); i++)
+                    {
+                        await Task.Delay(1000);
+                    }
                 }
                 else
                 {

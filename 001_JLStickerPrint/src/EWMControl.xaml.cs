@@ -61,6 +61,8 @@ namespace JL_StickerPrint
             }
         }
 
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         /// <summary>
         /// Converts the GDI bitmap into a WPF image source. Returns false on any failure, leaving
         /// the previous image, code and MissionCode in place.
@@ -73,6 +75,7 @@ namespace JL_StickerPrint
                 IntPtr imgPtr = bitmap.GetHbitmap();
                 System.Windows.Media.Imaging.BitmapSource bitmapsource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
                 imgPtr, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                DeleteObject(imgPtr);
                 ewm.Source = bitmapsource;
                 // The label and MissionCode are updated only after the image was set, so they
                 // always describe the QR code on display.

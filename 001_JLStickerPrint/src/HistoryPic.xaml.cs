@@ -124,16 +124,17 @@ namespace JL_StickerPrint
                 try
                 {
                     // After queuing, the list is rebuilt from scratch. handlefile is cleared too,
-                    // or every file would count as already seen and nothing would load.
-                    Items.Clear();
-                    handlefile.Clear();
+                    // or every file would count as already seen and nothing would load. A load
+                    // still running finishes first, so only one worker fills the lists.
                     if (getimg != null && getimg.IsCompleted)
                     {
+                        Items.Clear();
+                        handlefile.Clear();
                         getimg = Task.Run(() => { GetIMG(); });
                     }
                     else
                     {
-                        getimg = Task.Run(() => { GetIMG(); });
+                        getimg = getimg.ContinueWith(t => { this.Dispatcher.Invoke(() => { Items.Clear(); handlefile.Clear(); }); GetIMG(); });
                     }
                 }
                 catch (AggregateException ex)
@@ -363,10 +364,9 @@ namespace JL_StickerPrint
                         {
                             continue;
                         }
-                        handlefile.Add(NextFile.Name);
-                        // The name is recorded before the limit check, so the file that hits the
-                        // limit is not looked at again on the next page.
-                        if (Items.Count == MaxShowItem)
+                        // The limit is checked before the name is recorded, so the file that hits
+                        // the limit is looked at again on the next page.
+                        if (Items.Count >= MaxShowItem)
                         {
                             this.Dispatcher.Invoke(() =>
                             {
@@ -374,6 +374,7 @@ namespace JL_StickerPrint
                             });
                             return;
                         }
+                        handlefile.Add(NextFile.Name);
                         if (Items.FirstOrDefault(t => t.Path == NextFile.Name) != null)
                         {
                             continue;
@@ -781,11 +782,13 @@ namespace JL_StickerPrint
             if (lb.SelectedItems.Count > 0)
             {
 
+                // The item is taken now because the selection may change before the dialog is
+                // confirmed.
+                MyItem itme = lb.SelectedItems[0] as MyItem;
                 QustionForm p = new QustionForm();
                 p.SetMSG("提示", "请确认已把需要切割的相纸放入切割机；请确认选中的图片为需要重新切割的图片", true);
                 p.eventhandle += () =>
                 {
-                    MyItem itme = lb.SelectedItems[0] as MyItem;
                     string path = itme.Path;
                     string src = itme.IMGSOUCE.UriSource.LocalPath.ToString();
                     // A source path containing "test" sends a fixed cut message for the test image
@@ -805,7 +808,7 @@ namespace JL_StickerPrint
                     }
                     else
                     {
-                        string printfile = PublicHelp.CutImgeFile + "\\print" + path;
+                        string printfile = this.path + "\\print" + path;
                         string[] actions = path.Split('_');
                         JsonMsg msg = new JsonMsg();
                         msg.size = actions[0] == "0" ? "6x4" : "6x8";
@@ -837,15 +840,11 @@ namespace JL_StickerPrint
             DateMission dateMission = new DateMission();
             dateMission.eventhandle += (string selectdate) =>
             {
-                // Changing the date resets the seen-file list, so paging starts over in the new
-                // folder.
-                handlefile.Clear();
                 // Choosing the date that is already shown does nothing.
                 if (uptime == selectdate)
                 {
                     return;
                 }
-                uptime = selectdate;
                 // Today's jobs are in the root folder. Other dates are in a subfolder named by the
                 // date, and a missing subfolder leaves the current list unchanged.
                 if (selectdate == DateTime.Now.ToString("yyyy-MM-dd"))
@@ -854,25 +853,30 @@ namespace JL_StickerPrint
                 }
                 else
                 {
-                    path = PublicHelp.CutImgeFile + "\\" + selectdate;
-                    if (!Directory.Exists(path))
+                    if (!Directory.Exists(PublicHelp.CutImgeFile + "\\" + selectdate))
                     {
                         QustionForm form = new QustionForm();
                         form.SetMSG("提示", "当前日期没有任务图片，请重新选择日期", true);
                         form.Show();
                         return;
                     }
+                    path = PublicHelp.CutImgeFile + "\\" + selectdate;
                 }
+                uptime = selectdate;
                 try
                 {
+                    // Changing the date resets the seen-file list, so paging starts over in the
+                    // new folder. A load still running finishes first, so only one worker fills
+                    // the lists.
                     if (getimg != null && getimg.IsCompleted)
                     {
                         Items.Clear();
+                        handlefile.Clear();
                         getimg = Task.Run(() => { GetIMG(); });
                     }
                     else
                     {
-                        getimg = Task.Run(() => { GetIMG(); });
+                        getimg = getimg.ContinueWith(t => { this.Dispatcher.Invoke(() => { Items.Clear(); handlefile.Clear(); }); GetIMG(); });
                     }
                 }
                 catch (AggregateException ex)
@@ -903,15 +907,15 @@ namespace JL_StickerPrint
                     UpHandleEvent?.Invoke(itme.ID);
                     try
                     {
-                        handlefile.Clear();
                         if (getimg != null && getimg.IsCompleted)
                         {
                             Items.Clear();
+                            handlefile.Clear();
                             getimg = Task.Run(() => { GetIMG(); });
                         }
                         else
                         {
-                            getimg = Task.Run(() => { GetIMG(); });
+                            getimg = getimg.ContinueWith(t => { this.Dispatcher.Invoke(() => { Items.Clear(); handlefile.Clear(); }); GetIMG(); });
                         }
                     }
                     catch (AggregateException ex)

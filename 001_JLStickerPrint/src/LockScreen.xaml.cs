@@ -103,7 +103,7 @@ namespace JL_StickerPrint
         {
             QustionForm WindowInfomation = new QustionForm();
             WindowInfomation.SetMSG("提示", "您确定要打开切割机服务吗");
-            WindowInfomation.eventhandle += delegate
+            WindowInfomation.eventhandle += async delegate
             {
                 // Failures here are ignored, whether the program cannot start or CutPort is not a
                 // number, so the lock screen stays unchanged.
@@ -112,7 +112,12 @@ namespace JL_StickerPrint
                     string path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     string temp = path + @"\Programs\project-quaneza\打印切割一体机.exe";
                     System.Diagnostics.Process.Start(temp);
-                    Command.PublicHelp.client.ConnectAsync(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, int.Parse(Command.PublicHelp.CutPort)));
+                    // The program listens only some time after it starts, so a refused connect is
+                    // tried again once a second, up to ten times.
+                    for (int i = 0; i < 10 && !await Command.PublicHelp.client.ConnectAsync(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, int.Parse(Command.PublicHelp.CutPort))); i++)
+                    {
+                        await System.Threading.Tasks.Task.Delay(1000);
+                    }
 
 
                 }

@@ -20,7 +20,7 @@ namespace JL_StickerPrint
                 }
                 else
                 {
-                    BitmapFrame bitmapFrame = BitmapFrame.Create(new Uri(_path, UriKind.Relative), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
+                    BitmapFrame bitmapFrame = BitmapFrame.Create(new Uri(_path, UriKind.RelativeOrAbsolute), BitmapCreateOptions.DelayCreation, BitmapCacheOption.None);
                     image = bitmapFrame.Thumbnail != null ? bitmapFrame.Thumbnail : bitmapFrame;
                 }
 

@@ -98,10 +98,11 @@ namespace JL_StickerPrint
         /// <param name="ispro"></param>
         public void ActionPro(bool ispro)
         {
-            // Each call with true builds a new timer without stopping the old one.
+            // Each call with true stops the old timer and builds a new one.
             if (ispro)
             {
                 pro.Value = 0;
+                timer?.Stop();
                 timer = new System.Windows.Threading.DispatcherTimer();
                 // One tick per second adds 1, so the bar reaches 99 after about 99 seconds.
                 timer.Interval = new TimeSpan(0, 0, 0, 1, 0);

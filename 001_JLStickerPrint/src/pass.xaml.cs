@@ -68,7 +68,11 @@ namespace JL_StickerPrint
         /// <param name="e"></param>
         private void Button_Click_1(object sender, RoutedEventArgs e)
         {
+            // Both boxes are reset and masked mode restored, as after a correct password.
             passtext.Clear();
+            passtext.Visibility = Visibility.Visible;
+            passtextmw.Clear();
+            passtextmw.Visibility = Visibility.Hidden;
             Hide();
         }
 

@@ -86,10 +86,9 @@ namespace JL_StickerPrint.Command
             DoubleAnimation Da = new DoubleAnimation(1, 0, new Duration(TimeSpan.FromSeconds(duration))) { EasingFunction = easing };
             element.BeginAnimation(UIElement.OpacityProperty, Da);
 
-            // Hidden is applied at 1 second regardless of duration, so with the default 0.3 s the
-            // element stays visible but transparent until then; durations over 1 s are cut off.
+            // Hidden is applied when the fade ends.
             ObjectAnimationUsingKeyFrames ft = new ObjectAnimationUsingKeyFrames();
-            DiscreteObjectKeyFrame dokf = new DiscreteObjectKeyFrame(Visibility.Hidden, KeyTime.FromTimeSpan(new TimeSpan(0, 0, 1)));
+            DiscreteObjectKeyFrame dokf = new DiscreteObjectKeyFrame(Visibility.Hidden, KeyTime.FromTimeSpan(TimeSpan.FromSeconds(duration)));
             ft.KeyFrames.Add(dokf);
             element.BeginAnimation(UIElement.VisibilityProperty, ft);
         }
@@ -124,11 +123,11 @@ namespace JL_StickerPrint.Command
             // Despite the parameter names, anglefrom/angleto drive the X translation, not a
             // rotation.
             DoubleAnimation dxy = new DoubleAnimation() { From = anglefrom, To = angleto, Duration = time };//坐标动画
-            transform.BeginAnimation(TranslateTransform.XProperty, dxy);//动画开始
-
-            // The completion handler is attached to the X-move animation; all animations share the
-            // same time, so it fires when the scaling ends too.
+            // The completion handler is attached to the X-move animation before it starts, since the
+            // running clock copies the handlers then; all animations share the same time, so it
+            // fires when the scaling ends too.
             if (completed != null) dxy.Completed += completed;//事件结束时触发
+            transform.BeginAnimation(TranslateTransform.XProperty, dxy);//动画开始
 
             scale.BeginAnimation(ScaleTransform.ScaleXProperty, widthAnim);//放大动画
             scale.BeginAnimation(ScaleTransform.ScaleYProperty, widthAnim);//放大动画

@@ -49,6 +49,7 @@ namespace JL_StickerPrint.Command
             }
             catch (Exception ex)
             {
+                this.printmodel = -1;
                 return false;
             }
         }

@@ -108,7 +108,7 @@ namespace JL_StickerPrint.Command
             string Value_return = string.Empty;
             using (var key = Microsoft.Win32.Registry.CurrentUser)
             {
-                var serviceKey = key.OpenSubKey(path, true);
+                using var serviceKey = key.OpenSubKey(path, true);
                 Value_return = serviceKey?.GetValue(Value)?.ToString();
             }
             return Value_return;
@@ -123,7 +123,7 @@ namespace JL_StickerPrint.Command
         {
             using (var key = Microsoft.Win32.Registry.CurrentUser)
             {
-                var serviceKey = key.CreateSubKey(path);
+                using var serviceKey = key.CreateSubKey(path);
                 serviceKey.SetValue(Setting, Value);
             }
         }
@@ -210,6 +210,9 @@ namespace JL_StickerPrint.Command
                 // flush with the bottom.
                 float y = bit.Height - txtSize.Height - 30;
                 g.DrawString(txt, font, WhiteBrush, x, y);
+                blackPen.Dispose();
+                font.Dispose();
+                WhiteBrush.Dispose();
 
                 // For "6x4", an existing file at SavePath is kept and the drawn bitmap is
                 // discarded. The other branch always overwrites.
@@ -265,6 +268,9 @@ namespace JL_StickerPrint.Command
                 float x = (bit.Width - txtSize.Width) / 2;
                 float y = bit.Height - txtSize.Height;
                 g.DrawString(txt, font, WhiteBrush, x, y);
+                blackPen.Dispose();
+                font.Dispose();
+                WhiteBrush.Dispose();
                 bit.Save(SavePath, bit.RawFormat);
                 bit.Dispose();
             }
@@ -377,8 +383,10 @@ namespace JL_StickerPrint.Command
                     // Saving rewrites the whole file, so any comments skipped on load are lost.
                     xmlDoc.Save(Environment.CurrentDirectory + "\\Control.xml");
                 }
-                catch (Exception)
-                { }
+                catch (Exception ex)
+                {
+                    log("修改配置错误" + ex.Message);
+                }
             }
         }
         #region 日志记录
@@ -506,8 +514,7 @@ namespace JL_StickerPrint.Command
             sw.Close();
         }
         /// <summary>
-        /// Substring match over the whole file. An ID that is part of another stored ID, or an
-        /// empty ID, also returns true. Returns false on error.
+        /// Matches whole lines of the file, one stored ID per line. Returns false on error.
         /// </summary>
         public static bool ReadStaticMission(string MissonID)
         {
@@ -522,7 +529,7 @@ namespace JL_StickerPrint.Command
                 StreamReader sw = new StreamReader(filePath);
                 string log = sw.ReadToEnd();
                 sw.Close();
-                if (log.Contains(MissonID))
+                if (log.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Contains(MissonID))
                 {
                     return true;
                 }
@@ -540,7 +547,7 @@ namespace JL_StickerPrint.Command
 
 
         /// <summary>
-        /// Same substring check as ReadStaticMission, against AITaskID.txt. Nothing in this class
+        /// Same whole-line check as ReadStaticMission, against AITaskID.txt. Nothing in this class
         /// writes that file.
         /// </summary>
         public static bool ReadAITaskID(string MissonID)
@@ -556,7 +563,7 @@ namespace JL_StickerPrint.Command
                 StreamReader sw = new StreamReader(filePath);
                 string log = sw.ReadToEnd();
                 sw.Close();
-                if (log.Contains(MissonID))
+                if (log.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Contains(MissonID))
                 {
                     return true;
                 }

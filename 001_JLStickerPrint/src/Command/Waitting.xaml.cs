@@ -12,8 +12,7 @@ namespace JL_StickerPrint.Command
     public partial class Waitting : Window
     {
         /// <summary>
-        /// Closes itself 10 seconds after it is created. The timer is not stopped on close, so a
-        /// tick after close calls Close again.
+        /// Closes itself 10 seconds after it is created. The timer stops at its first tick.
         /// </summary>
         public Waitting()
         {
@@ -25,6 +24,7 @@ namespace JL_StickerPrint.Command
         }
         private void t_Tick(object sender, EventArgs e)
         {
+            ((DispatcherTimer)sender).Stop();
             Close();
         } 
     }

@@ -39,17 +39,16 @@ namespace JL_StickerPrint.ControlSetForm
                     FQ.Show();
                     return;
                 }
-                // The XML settings are written before PicNum is parsed, so a non-numeric or
-                // out-of-range count still persists to file, then Convert.ToInt16 throws into the
-                // catch and the in-memory values stay unchanged.
+                // PicNum is parsed before the XML settings are written, so a non-numeric or
+                // out-of-range count throws into the catch and nothing is saved.
+                // Convert.ToInt16 limits the count to -32768..32767; for example "40000" throws
+                // OverflowException and the dialog stays open.
+                PublicHelp.PicNum = Convert.ToInt16(PicNum);
                 PublicHelp.SetXML("定时配置", "PIC", PicCheck);
                 PublicHelp.SetXML("定时配置", "LOG", LOGCheck);
                 PublicHelp.SetXML("定时配置", "Num", PicNum);
                 PublicHelp.PIC = combpic.SelectedIndex;
                 PublicHelp.LOG = cmblog.SelectedIndex;
-                // Convert.ToInt16 limits the count to -32768..32767; for example "40000" throws
-                // OverflowException and the dialog stays open.
-                PublicHelp.PicNum = Convert.ToInt16(PicNum);
                 this.Close();
 
             }
@@ -70,35 +69,44 @@ namespace JL_StickerPrint.ControlSetForm
             {
                 QustionForm FQ = new QustionForm();
                 FQ.SetMSG("提示", "您确认要清理相册吗");
-                // The deletion runs later inside the confirm callback, so exceptions there are not
-                // caught by the surrounding try, which only covers building and showing the
-                // prompt.
+                // The deletion runs later inside the confirm callback, so the callback catches its
+                // own exceptions; the surrounding try only covers building and showing the prompt.
                 FQ.eventhandle += () =>
                 {
-                    DirectoryInfo di = new DirectoryInfo(PublicHelp.CutImgeFile);
-                    System.IO.FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
-                    foreach (System.IO.FileSystemInfo fsinfo in fsinfos)
+                    try
                     {
-                        if (fsinfo is DirectoryInfo)//判断是否为文件夹
+                        DirectoryInfo di = new DirectoryInfo(PublicHelp.CutImgeFile);
+                        System.IO.FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
+                        foreach (System.IO.FileSystemInfo fsinfo in fsinfos)
                         {
-                            DirectoryInfo subdir = new DirectoryInfo(fsinfo.FullName);
-
-                            subdir.Delete(true);          //删除子目录和文件
-                        }
-                        else
-                        {
-                            // Files locked by another process are skipped rather than failing the
-                            // whole pass.
-                            if (!IsFileInUse(fsinfo.FullName))
+                            if (fsinfo is DirectoryInfo)//判断是否为文件夹
                             {
-                                System.IO.File.Delete(fsinfo.FullName);    //删除指定文件
+                                DirectoryInfo subdir = new DirectoryInfo(fsinfo.FullName);
+
+                                subdir.Delete(true);          //删除子目录和文件
+                            }
+                            else
+                            {
+                                // Files locked by another process are skipped rather than failing the
+                                // whole pass.
+                                if (!IsFileInUse(fsinfo.FullName))
+                                {
+                                    System.IO.File.Delete(fsinfo.FullName);    //删除指定文件
+                                }
                             }
                         }
-                    }
-                    QustionForm FQ2 = new QustionForm();
-                    FQ2.SetMSG("提示", "清理相册成功");
-                    FQ2.Show();
+                        QustionForm FQ2 = new QustionForm();
+                        FQ2.SetMSG("提示", "清理相册成功");
+                        FQ2.Show();
 
+                    }
+                    catch (Exception ee)
+                    {
+                        PublicHelp.log($"清理相册失败{ee.Message}");
+                        QustionForm FQ3 = new QustionForm();
+                        FQ3.SetMSG("提示", "清理相册失败");
+                        FQ3.Show();
+                    }
                 };
                 FQ.Show();
                
@@ -124,24 +132,34 @@ namespace JL_StickerPrint.ControlSetForm
                 FQ.SetMSG("提示", "您确认要清理日志吗");
                 FQ.eventhandle += () =>
                 {
-                    string filePath = @"C:\Users\" + Environment.UserName + @"\AppData\Roaming\project-quaneza\logs";
-                    DirectoryInfo theFolder = new DirectoryInfo(filePath);
-                    FileInfo[] fileInfo = theFolder.GetFiles();
-                    foreach (FileInfo file in fileInfo)
+                    try
                     {
-                        if (!IsFileInUse(file.FullName))
+                        string filePath = @"C:\Users\" + Environment.UserName + @"\AppData\Roaming\project-quaneza\logs";
+                        DirectoryInfo theFolder = new DirectoryInfo(filePath);
+                        FileInfo[] fileInfo = theFolder.GetFiles();
+                        foreach (FileInfo file in fileInfo)
                         {
-                            File.Delete(file.FullName);
+                            if (!IsFileInUse(file.FullName))
+                            {
+                                File.Delete(file.FullName);
+                            }
                         }
-                    }
-                    var path = AppDomain.CurrentDomain.BaseDirectory + "logs";
-                     // DeleteFolder does nothing when the folder is absent, so a missing local
-                     // logs folder is not an error.
-                     DeleteFolder(path);
-                    QustionForm FQ2 = new QustionForm();
-                    FQ2.SetMSG("提示", "清理日志成功");
-                    FQ2.Show();
+                        var path = AppDomain.CurrentDomain.BaseDirectory + "logs";
+                         // DeleteFolder does nothing when the folder is absent, so a missing local
+                         // logs folder is not an error.
+                         DeleteFolder(path);
+                        QustionForm FQ2 = new QustionForm();
+                        FQ2.SetMSG("提示", "清理日志成功");
+                        FQ2.Show();
 
+                    }
+                    catch (Exception ee)
+                    {
+                        PublicHelp.log($"清理日志失败{ee.Message}");
+                        QustionForm FQ3 = new QustionForm();
+                        FQ3.SetMSG("提示", "清理日志失败");
+                        FQ3.Show();
+                    }
                 };
                 FQ.Show();
                
@@ -239,44 +257,56 @@ namespace JL_StickerPrint.ControlSetForm
                 FQ.SetMSG("提示", "您确认要清理相册吗");
                 FQ.eventhandle += () =>
                 {
-                    if (string.IsNullOrEmpty(numbimg.Text))
+                    try
                     {
-                        QustionForm FQ1 = new QustionForm();
-                        FQ1.SetMSG("提示", "参数不能为空");
-                        FQ1.Show();
-
-                        return;
-                    }
-                    int num = Convert.ToInt32(numbimg.Text);
-                    int x = 0;
-                    DirectoryInfo di = new DirectoryInfo(PublicHelp.CutImgeFile);
-                    System.IO.FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
-                    foreach (System.IO.FileSystemInfo fsinfo in fsinfos)
-                    {
-                        if (x >= num)
+                        if (string.IsNullOrEmpty(numbimg.Text))
                         {
-                            break;
+                            QustionForm FQ1 = new QustionForm();
+                            FQ1.SetMSG("提示", "参数不能为空");
+                            FQ1.Show();
+
+                            return;
                         }
-                        if (fsinfo is DirectoryInfo)     //判断是否为文件夹
+                        int num = Convert.ToInt32(numbimg.Text);
+                        int x = 0;
+                        DirectoryInfo di = new DirectoryInfo(PublicHelp.CutImgeFile);
+                        System.IO.FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
+                        foreach (System.IO.FileSystemInfo fsinfo in fsinfos)
                         {
+                            if (x >= num)
+                            {
+                                break;
+                            }
+                            if (fsinfo is DirectoryInfo)     //判断是否为文件夹
+                            {
 
-                            DirectoryInfo subdir = new DirectoryInfo(fsinfo.FullName);
+                                DirectoryInfo subdir = new DirectoryInfo(fsinfo.FullName);
 
-                            var arr = subdir.GetFiles();
-                            // A folder adds the number of files directly in it, e.g. a folder of 5
-                            // files with num 3 gives x = 5 and ends the loop.
-                            x += arr.Length;
-                            subdir.Delete(true);          //删除子目录和文件
+                                var arr = subdir.GetFiles();
+                                // A folder adds the number of files directly in it, e.g. a folder of 5
+                                // files with num 3 gives x = 5 and ends the loop.
+                                x += arr.Length;
+                                subdir.Delete(true);          //删除子目录和文件
+                            }
+                            // Files locked by another process are skipped and not counted.
+                            if (!IsFileInUse(fsinfo.FullName))
+                            {
+                                x++;
+                                File.Delete(fsinfo.FullName);    //删除指定文件
+                            }
                         }
-                        // Counts a file only if it is not locked, but File.Delete is called
-                        // regardless.
-                        if (!IsFileInUse(fsinfo.FullName)) x++;
-                        File.Delete(fsinfo.FullName);    //删除指定文件
-                    }
-                    QustionForm FQ2 = new QustionForm();
-                    FQ2.SetMSG("提示", PublicHelp.GetLangurgeString("清理相册成功") + "("+numbimg.Text+ ")", false);
-                    FQ2.Show();
+                        QustionForm FQ2 = new QustionForm();
+                        FQ2.SetMSG("提示", PublicHelp.GetLangurgeString("清理相册成功") + "("+numbimg.Text+ ")", false);
+                        FQ2.Show();
                   
+                    }
+                    catch (Exception ee)
+                    {
+                        PublicHelp.log($"清理相册失败{ee.Message}");
+                        QustionForm FQ3 = new QustionForm();
+                        FQ3.SetMSG("提示", "清理相册失败");
+                        FQ3.Show();
+                    }
                 };
                 FQ.Show();
                 
