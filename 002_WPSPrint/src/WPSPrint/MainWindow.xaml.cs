@@ -328,33 +328,40 @@ namespace WPSPrint
         /// </summary>
         private void GetAIModel()
         {
-            HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create("https://" + EWMURL + "/api/cam/DeviceConfig");
-            httpWebRequest.Method = "Post";
-            httpWebRequest.Headers.Add("auth-token", DeviceToken);
-            httpWebRequest.ContentType = "application/json";
-            using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+            try
             {
-                string Poststring = "{\r\n    \"data\":{\"deviceCode\": \"" + Roleid + "\"}\r\n    }";
-                streamWriter.Write(Poststring);
-                streamWriter.Close();
-            }
-            HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
-            string contentEncoding = httpResponse.ContentEncoding;
-            if (contentEncoding == null || contentEncoding.Length < 1)
-            {
-                contentEncoding = "UTF-8";
-            }
-            var streamReader = new StreamReader(httpResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
-            string retString = streamReader.ReadToEnd();
-            if (retString.Contains("data"))
-            {
-                string Uilist = JObject.Parse(JObject.Parse(retString)["data"].ToString())["uistyle"].ToString();
-                List<UiStyleModel> list = JsonConvert.DeserializeObject<List<UiStyleModel>>(Uilist);
-                ModelList.ItemsSource = list;
-                ModelList.SelectedIndex = 0;
-                ModelList.DisplayMemberPath = "cat_name";
-            }
+                HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create("https://" + EWMURL + "/api/cam/DeviceConfig");
+                httpWebRequest.Method = "Post";
+                httpWebRequest.Headers.Add("auth-token", DeviceToken);
+                httpWebRequest.ContentType = "application/json";
+                using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
+                {
+                    string Poststring = "{\r\n    \"data\":{\"deviceCode\": \"" + Roleid + "\"}\r\n    }";
+                    streamWriter.Write(Poststring);
+                    streamWriter.Close();
+                }
+                HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                string contentEncoding = httpResponse.ContentEncoding;
+                if (contentEncoding == null || contentEncoding.Length < 1)
+                {
+                    contentEncoding = "UTF-8";
+                }
+                var streamReader = new StreamReader(httpResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
+                string retString = streamReader.ReadToEnd();
+                if (retString.Contains("data"))
+                {
+                    string Uilist = JObject.Parse(JObject.Parse(retString)["data"].ToString())["uistyle"].ToString();
+                    List<UiStyleModel> list = JsonConvert.DeserializeObject<List<UiStyleModel>>(Uilist);
+                    ModelList.ItemsSource = list;
+                    ModelList.SelectedIndex = 0;
+                    ModelList.DisplayMemberPath = "cat_name";
+                }
 
+            }
+            catch (Exception)
+            {
+
+            }
         }
         /// <summary>
         /// 上传AI处理
@@ -363,7 +370,7 @@ namespace WPSPrint
         private void HandleIMG(string path)
         {
             string result = UploadImgAsync("https://" + EWMURL + "/api/FileUpload/UploadImageFromTool", path);
-            if (result != "")
+            if (result.Contains("data"))
             {
 
                 string url = (JObject.Parse(JObject.Parse(result)["data"].ToString())["url"]).ToString();
@@ -408,13 +415,13 @@ namespace WPSPrint
                     streamWriter.Write(Poststring);
                     streamWriter.Close();
                 }
-                HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
+                using HttpWebResponse httpResponse = (HttpWebResponse)httpWebRequest.GetResponse();
                 string contentEncoding = httpResponse.ContentEncoding;
                 if (contentEncoding == null || contentEncoding.Length < 1)
                 {
                     contentEncoding = "UTF-8";
                 }
-                var streamReader = new StreamReader(httpResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
+                using var streamReader = new StreamReader(httpResponse.GetResponseStream(), Encoding.GetEncoding(contentEncoding));
                 string retString = streamReader.ReadToEnd();
                 WriteStaticMission(TaskUID);
                 Console.WriteLine(retString);
@@ -486,6 +493,7 @@ namespace WPSPrint
                 }).ToString();
                 Uri uri = new Uri("wss://" + EWMURL + "/deviceHub?id=" + Conencttoken);
                 //url为webscoket的连接url地址   
+                ws?.Dispose();
                 ws = new ClientWebSocket();
                 ws.ConnectAsync(uri, CancellationToken.None).Wait();
 
@@ -529,7 +537,8 @@ namespace WPSPrint
                 }).Start();
                 //定个心跳
 
-                System.Windows.Threading.DispatcherTimer heart = new System.Windows.Threading.DispatcherTimer();
+                //心跳在窗口的线程上运行，重连时本方法在线程池上执行
+                System.Windows.Threading.DispatcherTimer heart = new System.Windows.Threading.DispatcherTimer(System.Windows.Threading.DispatcherPriority.Normal, this.Dispatcher);
                 heart.Interval = new TimeSpan(0, 0, 5);
                 heart.Tick += Heart_Tick;
                 heart.IsEnabled = false;
@@ -537,6 +546,7 @@ namespace WPSPrint
             }
             catch (Exception)
             {
+                ws?.Dispose();
                 ws = null;
                 GC.Collect();
             }
@@ -574,28 +584,43 @@ namespace WPSPrint
                 {
                     if (ws != null && ws.State == WebSocketState.Open)
                     {
-                        var buffer = new byte[1024];
-                        WebSocketReceiveResult result = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-                        string msg = Encoding.UTF8.GetString(buffer, 0, result.Count).Trim('\u001e');
-                        if (msg.Contains("\"commandType\":2"))
+                        try
                         {
-                        }
-                        else if (msg.Contains("\"msgType\":42"))
-                        {
-                            //下载图片
-                            //去除为分割线
-                            string[] msglist = msg.Split(new string[] { "\u001e" }, StringSplitOptions.RemoveEmptyEntries);
-                            foreach (string item in msglist)
+                            //一条消息可能分多次收到，收到结尾再处理
+                            var buffer = new byte[1024];
+                            var received = new MemoryStream();
+                            WebSocketReceiveResult result;
+                            do
                             {
-                                string url = JObject.Parse(JObject.Parse(JObject.Parse(item)["arguments"][0] + "")["data"] + "")["ImgUrl"].ToString();
-                                string taskUid = JObject.Parse(JObject.Parse(item)["arguments"][0] + "")["taskUid"].ToString();
-                                WebClient webclient = new WebClient();
-                                Bitmap b1 = new Bitmap(webclient.OpenRead(url));
-                                b1.Save(Path + "\\0_1_True_False_" + Guid.NewGuid().ToString() + ".png", b1.RawFormat);
-
+                                result = await ws.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                                received.Write(buffer, 0, result.Count);
+                            } while (!result.EndOfMessage);
+                            string msg = Encoding.UTF8.GetString(received.ToArray()).Trim('\u001e');
+                            if (msg.Contains("\"commandType\":2"))
+                            {
                             }
+                            else if (msg.Contains("\"msgType\":42"))
+                            {
+                                //下载图片
+                                //去除为分割线
+                                string[] msglist = msg.Split(new string[] { "\u001e" }, StringSplitOptions.RemoveEmptyEntries);
+                                foreach (string item in msglist)
+                                {
+                                    string url = JObject.Parse(JObject.Parse(JObject.Parse(item)["arguments"][0] + "")["data"] + "")["ImgUrl"].ToString();
+                                    string taskUid = JObject.Parse(JObject.Parse(item)["arguments"][0] + "")["taskUid"].ToString();
+                                    using WebClient webclient = new WebClient();
+                                    using Stream imgstream = webclient.OpenRead(url);
+                                    using Bitmap b1 = new Bitmap(imgstream);
+                                    b1.Save(Path + "\\0_1_True_False_" + Guid.NewGuid().ToString() + ".png", b1.RawFormat);
+
+                                }
+                            }
+                            Debug.WriteLine("收到消息：" + Encoding.UTF8.GetString(buffer, 0, result.Count));
                         }
-                        Debug.WriteLine("收到消息：" + Encoding.UTF8.GetString(buffer, 0, result.Count));
+                        catch (Exception)
+                        {
+                            //单条消息出错不结束接收，连接断开时下一轮重连
+                        }
                     }
                     else
                     {
@@ -685,46 +710,54 @@ namespace WPSPrint
                 {
                     using (var client = await listener.AcceptTcpClientAsync())
                     {
-                        using (var stream = client.GetStream())
+                        //单个任务出错不停止打印服务
+                        try
                         {
-                            // 将流保存为临时文件
-                            string tempFile = SaveToTempFile(stream);
-
-                            // 将临时文件转换为图片
-                            converter.XpsFileName = tempFile;
-                            converter.OutputFormat = OutputFormat.Png;
-                            converter.OutputQuality = OutputQuality.Good;
-                            converter.GenerateThumbnail();
-                            string GUID = Guid.NewGuid().ToString();
-                            String handlepath = AppDomain.CurrentDomain.BaseDirectory + "IMG//" + "0_1_True_False_" + GUID + ".png";
-                            Bitmap bit = new Bitmap(converter.OutputStream);
-                            bit.Save(handlepath, ImageFormat.Png);
-                            Item.Add(new MyItem
+                            using (var stream = client.GetStream())
                             {
-                                No = (Item.Count + 1).ToString(),
-                                TaskID = "taskUidstring",
-                                FileName = ("0_1_True_False_" + GUID + ".png"),
-                                ImgPath = handlepath,
-                                Status = "合成中",
-                                Model = UserAIModel ? "AI处理" : "原图打印",
-                                CreatTime = DateTime.Now.ToString(),
-                                EndTime = ""
-                            });
+                                // 将流保存为临时文件
+                                string tempFile = SaveToTempFile(stream);
 
-                            if (UserAIModel)
-                            {
-                                HandleIMG(handlepath);
+                                // 将临时文件转换为图片
+                                converter.XpsFileName = tempFile;
+                                converter.OutputFormat = OutputFormat.Png;
+                                converter.OutputQuality = OutputQuality.Good;
+                                converter.GenerateThumbnail();
+                                string GUID = Guid.NewGuid().ToString();
+                                String handlepath = AppDomain.CurrentDomain.BaseDirectory + "IMG//" + "0_1_True_False_" + GUID + ".png";
+                                Bitmap bit = new Bitmap(converter.OutputStream);
+                                bit.Save(handlepath, ImageFormat.Png);
+                                Item.Add(new MyItem
+                                {
+                                    No = (Item.Count + 1).ToString(),
+                                    TaskID = "taskUidstring",
+                                    FileName = ("0_1_True_False_" + GUID + ".png"),
+                                    ImgPath = handlepath,
+                                    Status = "合成中",
+                                    Model = UserAIModel ? "AI处理" : "原图打印",
+                                    CreatTime = DateTime.Now.ToString(),
+                                    EndTime = ""
+                                });
+
+                                if (UserAIModel)
+                                {
+                                    HandleIMG(handlepath);
+                                }
+                                else
+                                {
+                                    GetImg(bit, Path + "\\0_1_True_False_" + Guid.NewGuid().ToString() + ".png");
+                                }
+                                bit.Dispose();
+
+                                stream.Close();
+
+                                // 删除临时文件
+                                File.Delete(tempFile);
+
                             }
-                            else
-                            {
-                                GetImg(bit, Path + "\\0_1_True_False_" + Guid.NewGuid().ToString() + ".png");
-                            }
-                            bit.Dispose();
-
-                            stream.Close();
-
-                            // 删除临时文件
-                            File.Delete(tempFile);
+                        }
+                        catch (Exception)
+                        {
 
                         }
                     }
