@@ -32,20 +32,27 @@ namespace Photo_APP
         private async void UpdateHttp()
         {
             string result = string.Empty;
-            using (HttpClient client = new HttpClient())
+            try
             {
-                string Geturl = GetXMLNode("test", "DownUrl");
-                // 发送GET请求并获取响应
-                HttpResponseMessage reponse = await client.GetAsync(Geturl);
-
-                //读取响应内容
-                result = await reponse.Content.ReadAsStringAsync();
-
-                downJson = JsonConvert.DeserializeObject<DownJson>(result);
-                if (downJson != null && downJson.url != null)
+                using (HttpClient client = new HttpClient())
                 {
-                    Down();
+                    string Geturl = GetXMLNode("test", "DownUrl");
+                    // 发送GET请求并获取响应
+                    HttpResponseMessage reponse = await client.GetAsync(Geturl);
+
+                    //读取响应内容
+                    result = await reponse.Content.ReadAsStringAsync();
+
+                    downJson = JsonConvert.DeserializeObject<DownJson>(result);
+                    if (downJson != null && downJson.url != null)
+                    {
+                        Down();
+                    }
                 }
+            }
+            catch (Exception ex)
+            {
+                log("检查更新失败：" + ex.Message);
             }
         }
         private async void Down()
@@ -56,6 +63,7 @@ namespace Photo_APP
                 {
                     // 下载文件
                     HttpResponseMessage response = await client.GetAsync(downJson.url + "/files.txt");
+                    response.EnsureSuccessStatusCode();
                     byte[] fileBytes = await response.Content.ReadAsByteArrayAsync();
 
                     // 保存文件到本地目录
@@ -70,9 +78,9 @@ namespace Photo_APP
                     }
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                throw;
+                log("下载文件列表失败：" + ex.Message);
             }
         }
         private async void actionDown(string fileUrl, string localFilePath)
@@ -83,22 +91,26 @@ namespace Photo_APP
                 {
                     // 下载文件
                     HttpResponseMessage response = await client.GetAsync(fileUrl);
+                    //出错的应答不覆盖本地文件
+                    response.EnsureSuccessStatusCode();
                     byte[] fileBytes = await response.Content.ReadAsByteArrayAsync();
                     // 保存文件到本地目录
+                    Directory.CreateDirectory(Path.GetDirectoryName(localFilePath));
                     File.WriteAllBytes(localFilePath, fileBytes);
                     pro.Value = pro.Value + dbpro;
-                    if (fileindex == filecount)
-                    {
-                        System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(ClientPath + @"\JL_StickerPrint.exe") { WorkingDirectory = ClientPath });
-                        Close();
-                    }
-                    fileindex++;
                 }
             }
-            catch (HttpRequestException ex)
+            catch (Exception ex)
             {
                 Console.WriteLine("请求错误: " + ex.Message);
             }
+            //下载失败的文件也计数，全部结束后启动客户端
+            if (fileindex == filecount)
+            {
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(ClientPath + @"\JL_StickerPrint.exe") { WorkingDirectory = ClientPath });
+                Close();
+            }
+            fileindex++;
 
         }
         #endregion
