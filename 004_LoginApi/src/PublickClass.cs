@@ -91,11 +91,11 @@ namespace LoginApi
              {
                 if(Node.GetAttribute("name")== NodeName)
                 {
-                    foreach (XmlElement getPretyNode in Node.ChildNodes)
+                    foreach (XmlElement propertyNode in Node.ChildNodes)
                     {
-                        if (getPretyNode.Name == PretyName)
+                        if (propertyNode.Name == PretyName)
                         {
-                            result = getPretyNode.InnerText;
+                            result = propertyNode.InnerText;
                             break;
                         }
                     }
@@ -163,7 +163,7 @@ namespace LoginApi
 
         private static string ExecuteCMD(string cmd, Func<string, string> filterFunc)
         {
-            using (System.Diagnostics.Process p = new System.Diagnostics.Process())
+            using (Process p = new Process())
             {
 
                 p.StartInfo.FileName = "cmd.exe";

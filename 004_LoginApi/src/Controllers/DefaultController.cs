@@ -21,18 +21,18 @@ namespace LoginApi.Controllers
         public bool Get(string name, string pwd)
         {
            
-            return false; ;
+            return false;
         }
 
 
         // POST: api/Default
-        public void Post([System.Web.Http.FromBody] string value)
+        public void Post([FromBody] string value)
         {
 
         }
 
         // PUT: api/Default/5
-        public void Put(int id, [System.Web.Http.FromBody] string value)
+        public void Put(int id, [FromBody] string value)
         {
         }
 

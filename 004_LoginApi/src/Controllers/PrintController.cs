@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.IO;
-using System.Web;
 using System.Web.Http;
 
 namespace LoginApi.Controllers
@@ -54,7 +53,7 @@ namespace LoginApi.Controllers
         /// </summary>
         /// <param name="value"></param>
         // POST: api/Print
-        public string Post([System.Web.Http.FromBody] PrintingModel value)
+        public string Post([FromBody] PrintingModel value)
         {
             try
             {
@@ -78,7 +77,7 @@ namespace LoginApi.Controllers
 
                         string filename = size + "_" + value.PrintNum + "_" + value.Cut + "_" + value.SetWhite + "_API" + Guid.NewGuid().ToString();
                         //读取流获取图片
-                        Bitmap img = (Bitmap)System.Drawing.Image.FromStream(stream, true);
+                        Bitmap img = (Bitmap)Image.FromStream(stream, true);
 
 
                         //根据数量复制图片
@@ -120,7 +119,7 @@ namespace LoginApi.Controllers
         }
 
         // PUT: api/Print/5
-        public void Put(int id, [System.Web.Http.FromBody] string value)
+        public void Put(int id, [FromBody] string value)
         {
         }
 
