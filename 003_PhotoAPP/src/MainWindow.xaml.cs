@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
 using System.Text;
@@ -22,10 +23,7 @@ namespace Photo_APP
         public MainWindow()
         {
             InitializeComponent();
-            string basepath = AppDomain.CurrentDomain.BaseDirectory;
-            string parentPath1 = Directory.GetParent(basepath).FullName;
-            string parentPath2 = Directory.GetParent(parentPath1).FullName;
-            ClientPath = parentPath2;
+            ClientPath = Directory.GetParent(Directory.GetParent(AppDomain.CurrentDomain.BaseDirectory).FullName).FullName;
             log("目录：" + ClientPath + @"\JL_StickerPrint.exe");
         }
         #region 服务器文件更新
@@ -38,10 +36,10 @@ namespace Photo_APP
                 {
                     string Geturl = GetXMLNode("test", "DownUrl");
                     // 发送GET请求并获取响应
-                    HttpResponseMessage reponse = await client.GetAsync(Geturl);
+                    HttpResponseMessage response = await client.GetAsync(Geturl);
 
                     //读取响应内容
-                    result = await reponse.Content.ReadAsStringAsync();
+                    result = await response.Content.ReadAsStringAsync();
 
                     downJson = JsonConvert.DeserializeObject<DownJson>(result);
                     if (downJson != null && downJson.url != null)
@@ -107,7 +105,7 @@ namespace Photo_APP
             //下载失败的文件也计数，全部结束后启动客户端
             if (fileindex == filecount)
             {
-                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(ClientPath + @"\JL_StickerPrint.exe") { WorkingDirectory = ClientPath });
+                Process.Start(new ProcessStartInfo(ClientPath + @"\JL_StickerPrint.exe") { WorkingDirectory = ClientPath });
                 Close();
             }
             fileindex++;
@@ -131,11 +129,11 @@ namespace Photo_APP
             {
                 if (node.GetAttribute("name") == NodeName)
                 {
-                    foreach (XmlElement node2 in node.ChildNodes)
+                    foreach (XmlElement propertyNode in node.ChildNodes)
                     {
-                        if (node2.Name == PretyName)
+                        if (propertyNode.Name == PretyName)
                         {
-                            Res = node2.InnerText;
+                            Res = propertyNode.InnerText;
                             break;
                         }
                     }

@@ -38,9 +38,9 @@ namespace Photo_APP
 			eventhandle(this.cb.IsChecked.Value);
 			this.Close();
 		}
-		public void SetTb(string txt,string Vision)
+		public void SetTb(string txt,string Version)
 		{
-			vision.Content = Vision;
+			version.Content = Version;
 			tbtxt.Text = txt;
 		}
 		public class MyItem : INotifyPropertyChanged
