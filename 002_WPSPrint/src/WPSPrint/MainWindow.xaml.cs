@@ -8,6 +8,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Windows;
 using System.Windows.Media.Imaging;
+using System.Windows.Threading;
 using System.Diagnostics;
 using System.Xml;
 using XPS2Image;
@@ -96,7 +97,7 @@ namespace WPSPrint
             DataContext = this;
             //定个timer 定时去检查图片目录
             //时分秒等于 23：59：59的时候开始移动图片清理
-            System.Windows.Threading.DispatcherTimer DclearTimer = new System.Windows.Threading.DispatcherTimer();
+            DispatcherTimer DclearTimer = new DispatcherTimer();
             DclearTimer.Interval = new TimeSpan(0, 0, 1);
             DclearTimer.Tick += timer_Tick;
             DclearTimer.IsEnabled = true;
@@ -296,7 +297,7 @@ namespace WPSPrint
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void ModelList_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void ModelList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             UiStyleModel style = ModelList.SelectedItem as UiStyleModel;
             if (style != null)
@@ -310,7 +311,7 @@ namespace WPSPrint
         /// </summary>
         /// <param name="sender"></param>
         /// <param name="e"></param>
-        private void thumbnailComboBox_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
+        private void thumbnailComboBox_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             ListSytle style = thumbnailComboBox.SelectedItem as ListSytle;
             if (style != null)
@@ -369,7 +370,7 @@ namespace WPSPrint
         /// <param name="path">处理的图片路径</param>
         private void HandleIMG(string path)
         {
-            string result = UploadImgAsync("https://" + EWMURL + "/api/FileUpload/UploadImageFromTool", path);
+            string result = UploadImg("https://" + EWMURL + "/api/FileUpload/UploadImageFromTool", path);
             if (result.Contains("data"))
             {
 
@@ -409,7 +410,7 @@ namespace WPSPrint
                         gcTasks = item
                     }
                 };
-                string Poststring = JsonConvert.SerializeObject(root).ToString();
+                string Poststring = JsonConvert.SerializeObject(root);
                 using (StreamWriter streamWriter = new StreamWriter(httpWebRequest.GetRequestStream()))
                 {
                     streamWriter.Write(Poststring);
@@ -427,7 +428,7 @@ namespace WPSPrint
                 Console.WriteLine(retString);
             }
         }
-        public string UploadImgAsync(string Url, string ImgPath)
+        public string UploadImg(string Url, string ImgPath)
         {
             using (WebClient client = new WebClient())
             {
@@ -478,11 +479,10 @@ namespace WPSPrint
             {
                 string serviceAddress = "https://" + EWMURL + "/deviceHub/negotiate?negotiateVersion=1";
                 string result = GetAPIData(serviceAddress, string.Empty);
-                string Conencttoken = JObject.Parse(result)["connectionToken"].ToString();
+                string connectionToken = JObject.Parse(result)["connectionToken"].ToString();
                 JObject jObject = new JObject();
                 jObject.Add("protocol", "json");
                 jObject.Add("version", 1);
-                JObject test = jObject;
                 var Login = JsonConvert.SerializeObject(new
                 {
 
@@ -490,8 +490,8 @@ namespace WPSPrint
                     invocationId = "0",
                     target = "Login",
                     type = 1
-                }).ToString();
-                Uri uri = new Uri("wss://" + EWMURL + "/deviceHub?id=" + Conencttoken);
+                });
+                Uri uri = new Uri("wss://" + EWMURL + "/deviceHub?id=" + connectionToken);
                 //url为webscoket的连接url地址   
                 ws?.Dispose();
                 ws = new ClientWebSocket();
@@ -499,7 +499,7 @@ namespace WPSPrint
 
 
                 //发送消息   
-                var buffer = Encoding.UTF8.GetBytes(test.ToString() + "$" + char.ConvertFromUtf32(30));
+                var buffer = Encoding.UTF8.GetBytes(jObject.ToString() + "$" + char.ConvertFromUtf32(30));
                 await ws.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, CancellationToken.None);
                 buffer = Encoding.UTF8.GetBytes(Login + char.ConvertFromUtf32(30));
                 await ws.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, CancellationToken.None);
@@ -518,7 +518,7 @@ namespace WPSPrint
                 {
                     items = 8,
                     value = WebSocketMSG
-                }).ToString();
+                });
                 string status = JsonConvert.SerializeObject(new
                 {
 
@@ -526,7 +526,7 @@ namespace WPSPrint
                     invocationId = "0",
                     target = "DevStatus",
                     type = 1
-                }).ToString();
+                });
                 buffer = Encoding.UTF8.GetBytes(status + char.ConvertFromUtf32(30));
                 await ws.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, CancellationToken.None);
 
@@ -538,7 +538,7 @@ namespace WPSPrint
                 //定个心跳
 
                 //心跳在窗口的线程上运行，重连时本方法在线程池上执行
-                System.Windows.Threading.DispatcherTimer heart = new System.Windows.Threading.DispatcherTimer(System.Windows.Threading.DispatcherPriority.Normal, this.Dispatcher);
+                DispatcherTimer heart = new DispatcherTimer(DispatcherPriority.Normal, this.Dispatcher);
                 heart.Interval = new TimeSpan(0, 0, 5);
                 heart.Tick += Heart_Tick;
                 heart.IsEnabled = false;
@@ -560,7 +560,7 @@ namespace WPSPrint
                 invocationId = "0",
                 target = "DevOnline",
                 type = 1
-            }).ToString();
+            });
             var buffer = Encoding.UTF8.GetBytes(Hearttest + char.ConvertFromUtf32(30));
             if (ws != null && ws.State == WebSocketState.Open)
             {
@@ -568,7 +568,7 @@ namespace WPSPrint
             }
             else
             {
-                ((System.Windows.Threading.DispatcherTimer)sender).Stop();
+                ((DispatcherTimer)sender).Stop();
             }
 
 
@@ -832,7 +832,7 @@ namespace WPSPrint
         /// <returns></returns>
         public Bitmap KnockOutGzf(Stream stream)
         {
-            Image image = System.Drawing.Image.FromStream(stream);
+            Image image = Image.FromStream(stream);
             Bitmap bitmap = new Bitmap(image);
             image.Dispose();//回收密结
             for (int i = 0; i < bitmap.Width; i++)
@@ -900,7 +900,7 @@ namespace WPSPrint
         private string SaveToTempFile(NetworkStream stream)
         {
             string tempFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString() + ".xps");
-            using (System.IO.FileStream fileStream = System.IO.File.Create(tempFile))
+            using (FileStream fileStream = File.Create(tempFile))
             {
                 stream.CopyTo(fileStream);
             }
