@@ -36,7 +36,7 @@ namespace JL_StickerPrint
 
         private bool GetCUT = true;
         Bitmap img = null;
-        QustionForm qistion = null;
+        QustionForm question = null;
         public ControlSet()
         {
             InitializeComponent();
@@ -81,7 +81,7 @@ namespace JL_StickerPrint
                 catch (Exception ex)
                 {
 
-                    HandyControl.Controls.MessageBox.Show(PublicHelp.GetLangurgeString("输入参数非法，请检查"));
+                    HandyControl.Controls.MessageBox.Show(PublicHelp.GetLanguageString("输入参数非法，请检查"));
                 }
             };
             qls.Show();
@@ -135,8 +135,8 @@ namespace JL_StickerPrint
             ImgeFile.Text = PublicHelp.ImgeFile;
             EWMURL.Text = PublicHelp.GetXMLNode("后台地址", "URL");
             APIURL.Text = "http://" + GetLocalIPv4Address()?.ToString() + ":5566/api/Print";
-            tbbtn.IsChecked = PublicHelp.PauseMissoion;
-            getcutstatus = Task.Run(() => { GetCutStutas(); });
+            tbbtn.IsChecked = PublicHelp.PauseMission;
+            getcutstatus = Task.Run(() => { GetCutStatus(); });
 
             Model.SelectedIndex = Convert.ToInt32(PublicHelp.GetXMLNode("test", "localdeviceType"));
             language.SelectedIndex = Convert.ToInt32(PublicHelp.LanguageModel);
@@ -148,7 +148,7 @@ namespace JL_StickerPrint
             cb.IsChecked = PublicHelp.PointPrint;
         }
 
-        private void GetCutStutas()
+        private void GetCutStatus()
         {
             while (GetCUT)
             {
@@ -206,11 +206,9 @@ namespace JL_StickerPrint
                 if (!string.IsNullOrEmpty(NodeName) && !string.IsNullOrEmpty(PretyName) && !string.IsNullOrEmpty(Value))
                 {
                     XmlDocument doc = new XmlDocument();
-                    string FilePath = string.Empty;
-                    string FileName = filename;
                     XmlReaderSettings xsettings = new XmlReaderSettings();
                     xsettings.IgnoreComments = true;
-                    using (XmlReader reader = XmlReader.Create(Environment.CurrentDirectory + @"\" + FileName, xsettings))
+                    using (XmlReader reader = XmlReader.Create(Environment.CurrentDirectory + @"\" + filename, xsettings))
                     {
                         doc.Load(reader);
                     }
@@ -314,15 +312,15 @@ namespace JL_StickerPrint
             }
             else
             {
-                if (qistion == null)
+                if (question == null)
                 {
-                    qistion = new QustionForm();
-                    qistion.Closed += Qistion_Closed;
+                    question = new QustionForm();
+                    question.Closed += Question_Closed;
                 }
-                qistion.SetMSG("提示", "当前有打印任务在进行，请等待任务完成后重新发起测试", true);
-                if (qistion.Visibility != Visibility.Visible)
+                question.SetMSG("提示", "当前有打印任务在进行，请等待任务完成后重新发起测试", true);
+                if (question.Visibility != Visibility.Visible)
                 {
-                    qistion.Show();
+                    question.Show();
                 }
             }
         };
@@ -337,7 +335,7 @@ namespace JL_StickerPrint
             //生成图片进行打印
             #region 生成图片打印
             string path = AppDomain.CurrentDomain.BaseDirectory + @"Img\" + "test" + ".png";
-            string filename = "0_1_" + "True" + "_" + "False" + "_" + System.Guid.NewGuid().ToString() + "_" + PublicHelp.GetLangurgeString("重打") + "-" + DateTime.Now.ToString("fff") + ".png";
+            string filename = "0_1_" + "True" + "_" + "False" + "_" + Guid.NewGuid().ToString() + "_" + PublicHelp.GetLanguageString("重打") + "-" + DateTime.Now.ToString("fff") + ".png";
 
             string printpath = PublicHelp.CutImgeFile + @"\" + filename;
         
@@ -438,15 +436,15 @@ namespace JL_StickerPrint
             }
             else
             {
-                if (qistion == null)
+                if (question == null)
                 {
-                    qistion = new QustionForm();
-                    qistion.Closed += Qistion_Closed;
+                    question = new QustionForm();
+                    question.Closed += Question_Closed;
                 }
-                qistion.SetMSG("提示", "当前有打印任务在进行，请等待任务完成后重新发起测试", true);
-                if (qistion.Visibility != Visibility.Visible)
+                question.SetMSG("提示", "当前有打印任务在进行，请等待任务完成后重新发起测试", true);
+                if (question.Visibility != Visibility.Visible)
                 {
-                    qistion.Show();
+                    question.Show();
                 }
             }
         };
@@ -457,7 +455,7 @@ namespace JL_StickerPrint
             try
             {
                 string path = AppDomain.CurrentDomain.BaseDirectory + @"Img\" + "test" + ".png";
-                string filename = "0_1_" + "True" + "_" + "False" + "_" + System.Guid.NewGuid().ToString() + "_" + PublicHelp.GetLangurgeString("重打") + "-" + DateTime.Now.ToString("fff") + ".png";
+                string filename = "0_1_" + "True" + "_" + "False" + "_" + Guid.NewGuid().ToString() + "_" + PublicHelp.GetLanguageString("重打") + "-" + DateTime.Now.ToString("fff") + ".png";
 
                 string printpath = PublicHelp.CutImgeFile + @"\" + filename;
 
@@ -562,7 +560,7 @@ namespace JL_StickerPrint
                             return false;
                         }
 
-                        qk.SetMSG("提示", PublicHelp.GetLangurgeString("打印机序列号不一致，请连接") + PublicHelp.PrintNo + PublicHelp.GetLangurgeString("打印机（剩余打印点数") + PublicHelp.PrintNum + ")");
+                        qk.SetMSG("提示", PublicHelp.GetLanguageString("打印机序列号不一致，请连接") + PublicHelp.PrintNo + PublicHelp.GetLanguageString("打印机（剩余打印点数") + PublicHelp.PrintNum + ")");
                         qk.ShowDialog();
                         return false;
                     }
@@ -583,7 +581,7 @@ namespace JL_StickerPrint
                             if (PublicHelp.PrintTZNum % 10 == 0 && (PublicHelp.PrintNum - PublicHelp.PrintTZNum / 10) % (PublicHelp.PrintTZNum / 10) == 0)
                             {
                                 QustionForm qk = new QustionForm();
-                                qk.SetMSG("提示", PublicHelp.GetLangurgeString("打印机耗材已达到设置数量，当前剩余透支额度:") + (PublicHelp.PrintTZNum - PublicHelp.PrintNum));
+                                qk.SetMSG("提示", PublicHelp.GetLanguageString("打印机耗材已达到设置数量，当前剩余透支额度:") + (PublicHelp.PrintTZNum - PublicHelp.PrintNum));
                                 qk.Show();
                             }
                             PublicHelp.PrintNum -= 1;
@@ -623,8 +621,7 @@ namespace JL_StickerPrint
         }
         private void Print_SelectionChanged(object sender, System.Windows.Controls.SelectionChangedEventArgs e)
         {
-            string PrintName = Print.SelectedItem.ToString();
-            PublicHelp.PrintName = PrintName;
+            PublicHelp.PrintName = Print.SelectedItem.ToString();
             PublicHelp.DS_620Control.InitSDK(PublicHelp.PrintName);
             if (PublicHelp.DS_620Control.printmodel != -1)
             {
@@ -769,7 +766,7 @@ namespace JL_StickerPrint
                 }
                 else
                 {
-                    HandyControl.Controls.MessageBox.Show(PublicHelp.GetLangurgeString("当前切割机未链接，请运行切割机服务后重试"));
+                    HandyControl.Controls.MessageBox.Show(PublicHelp.GetLanguageString("当前切割机未链接，请运行切割机服务后重试"));
                 }
 
             };
@@ -821,7 +818,7 @@ namespace JL_StickerPrint
 
                     //清除日志文件
                     //获取windows用户名
-                    string logurl = "C:/Users/" + System.Environment.UserName + "/AppData/Roaming/project-quaneza/logs";
+                    string logurl = "C:/Users/" + Environment.UserName + "/AppData/Roaming/project-quaneza/logs";
                     DirectoryInfo info = new DirectoryInfo(logurl);
                     FileInfo[] files = info.GetFiles();
                     foreach (FileInfo file in files)
@@ -876,7 +873,7 @@ namespace JL_StickerPrint
             }
             else
             {
-                HandyControl.Controls.MessageBox.Show(PublicHelp.GetLangurgeString("当前切割机未链接，请运行切割机服务后重试"));
+                HandyControl.Controls.MessageBox.Show(PublicHelp.GetLanguageString("当前切割机未链接，请运行切割机服务后重试"));
             }
 
         }
@@ -884,44 +881,44 @@ namespace JL_StickerPrint
      
         private void Button_Click_18(object sender, RoutedEventArgs e)
         {
-            if (qistion == null)
+            if (question == null)
             {
-                qistion = new QustionForm();
-                qistion.Closed += Qistion_Closed;
+                question = new QustionForm();
+                question.Closed += Question_Closed;
             }
-            qistion.SetMSG("提示", "打印测试会打印一张4*6照片，不切割直接推出，用于确认打印机正常", true);
-            if (qistion.Visibility != Visibility.Visible)
+            question.SetMSG("提示", "打印测试会打印一张4*6照片，不切割直接推出，用于确认打印机正常", true);
+            if (question.Visibility != Visibility.Visible)
             {
-                qistion.Show();
+                question.Show();
             }
         }
-        private void Qistion_Closed(object sender, EventArgs e)
+        private void Question_Closed(object sender, EventArgs e)
         {
-            qistion = null;
+            question = null;
         }
         private void Button_Click_19(object sender, RoutedEventArgs e)
         {
-            if (qistion == null)
+            if (question == null)
             {
-                qistion = new QustionForm();
-                qistion.Closed += Qistion_Closed;
+                question = new QustionForm();
+                question.Closed += Question_Closed;
             }
-            qistion.SetMSG("提示", "打印测试会打印一张4*6照片，并且进行切割，用于确认打印机/切割机正常", true);
-            if (qistion.Visibility != Visibility.Visible)
+            question.SetMSG("提示", "打印测试会打印一张4*6照片，并且进行切割，用于确认打印机/切割机正常", true);
+            if (question.Visibility != Visibility.Visible)
             {
-                qistion.Show();
+                question.Show();
             }
         }
 
         private void ToggleButton_Checked(object sender, RoutedEventArgs e)
         {
-            PublicHelp.PauseMissoion = true;
+            PublicHelp.PauseMission = true;
 
         }
 
         private void ToggleButton_Unchecked(object sender, RoutedEventArgs e)
         {
-            PublicHelp.PauseMissoion = false;
+            PublicHelp.PauseMission = false;
         }
         /// <summary>
         /// 二维码模式转换
@@ -967,9 +964,9 @@ namespace JL_StickerPrint
                 using (var client = new HttpClient())
                 {
                     client.DefaultRequestHeaders.Add("auth-token", PublicHelp.Token);
-                    var reponse = await client.GetAsync("https://" + PublicHelp.EWMURL + "/api/cam/DeviceLockScreenPwd?password=" + PublicHelp.text);
-                    reponse.EnsureSuccessStatusCode();
-                    var responseBody = await reponse.Content.ReadAsStringAsync();
+                    var response = await client.GetAsync("https://" + PublicHelp.EWMURL + "/api/cam/DeviceLockScreenPwd?password=" + PublicHelp.text);
+                    response.EnsureSuccessStatusCode();
+                    var responseBody = await response.Content.ReadAsStringAsync();
                     if (responseBody.Contains("success"))
                     {
                         QustionForm qf = new QustionForm();
@@ -1075,9 +1072,9 @@ namespace JL_StickerPrint
                 using (var client = new HttpClient())
                 {
                     client.DefaultRequestHeaders.Add("auth-token", PublicHelp.Token);
-                    var reponse = await client.GetAsync("https://" + PublicHelp.EWMURL + "/api/cam/PrintDeviceUpdate?LangId=" + PublicHelp.LanguageModel);
-                    reponse.EnsureSuccessStatusCode();
-                    var responseBody = await reponse.Content.ReadAsStringAsync();
+                    var response = await client.GetAsync("https://" + PublicHelp.EWMURL + "/api/cam/PrintDeviceUpdate?LangId=" + PublicHelp.LanguageModel);
+                    response.EnsureSuccessStatusCode();
+                    var responseBody = await response.Content.ReadAsStringAsync();
                     if (responseBody.Contains("success"))
                     {
                         PublicHelp.log("更新后台语言成功");

@@ -29,11 +29,11 @@ namespace JL_StickerPrint
         {
             // Images named in Control.xml are used only if the file exists under Img; otherwise
             // the images set in the layout stay.
-            if (System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Img\\" + Command.PublicHelp.GetXMLNode("二维码图片", "BG", "Control.xml")))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Img\\" + Command.PublicHelp.GetXMLNode("二维码图片", "BG", "Control.xml")))
             {
                 ermbg.Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Img\\" + Command.PublicHelp.GetXMLNode("二维码图片", "BG", "Control.xml")));
             }
-            if (System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Img\\" + Command.PublicHelp.GetXMLNode("二维码图片", "Bglc", "Control.xml")))
+            if (File.Exists(AppDomain.CurrentDomain.BaseDirectory + "Img\\" + Command.PublicHelp.GetXMLNode("二维码图片", "Bglc", "Control.xml")))
             {
                 Bglc.Source = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Img\\" + Command.PublicHelp.GetXMLNode("二维码图片", "Bglc", "Control.xml")));
             }

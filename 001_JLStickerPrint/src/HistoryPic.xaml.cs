@@ -46,33 +46,33 @@ namespace JL_StickerPrint
             // The selection is copied now because the list may be cleared or changed before the
             // copies dialog reports back.
             ObservableCollection<MyItem> selectedItems = new ObservableCollection<MyItem>();
-            foreach (MyItem itme in lb.SelectedItems)
+            foreach (MyItem item in lb.SelectedItems)
             {
-                selectedItems.Add(itme);
+                selectedItems.Add(item);
             }
             MissionRegist missionRegist = new MissionRegist();
             // x is the number of copies chosen in the dialog. Each selected job is queued x times,
             // and each time under a new file name.
             missionRegist.Resulteventhandle += (x) =>
             {
-                foreach (var itme in selectedItems)
+                foreach (var item in selectedItems)
                 {
                     for (int i = 0; i < x; i++)
                     {
 
                         #region 创建原稿件打印文件
-                        string NewName = itme.Path;
-                        string path = itme.IMGSOUCE.UriSource.LocalPath.ToString();
+                        string NewName = item.Path;
+                        string path = item.IMGSOUCE.UriSource.LocalPath;
                         string[] name = NewName.Split('_');
                         // The reprint word is added to the mission ID only once, so reprinting a
                         // reprint keeps a single prefix.
-                        string MissionID = name[4].Contains(PublicHelp.GetLangurgeString("重打")) ? name[4] : PublicHelp.GetLangurgeString("重打") + "-" + name[4];
+                        string MissionID = name[4].Contains(PublicHelp.GetLanguageString("重打")) ? name[4] : PublicHelp.GetLanguageString("重打") + "-" + name[4];
                         // The new name keeps the original's size, cut and profile fields, puts x
                         // in the copies field, and ends with the reprint word, a 4-digit index and
                         // the current milliseconds. With x = 2, the second copy gets index 0001,
                         // so copies of the same job never share a name.
-                        string newname = name[0] + "_" + x.ToString() + "_" + name[2] + "_" + name[3] + "_" + MissionID + "_" + PublicHelp.GetLangurgeString("重打") + "-" + i.ToString("D4") + DateTime.Now.ToString("fff") + ".png";
-                        string newsrc = itme.IMGSOUCE.UriSource.LocalPath.ToString();
+                        string newname = name[0] + "_" + x.ToString() + "_" + name[2] + "_" + name[3] + "_" + MissionID + "_" + PublicHelp.GetLanguageString("重打") + "-" + i.ToString("D4") + DateTime.Now.ToString("fff") + ".png";
+                        string newsrc = item.IMGSOUCE.UriSource.LocalPath;
                         // The copy goes to the root job folder even when a past date's folder is
                         // shown, so the reprint joins today's queue.
                         string img = PublicHelp.CutImgeFile + "\\" + newname;
@@ -86,7 +86,7 @@ namespace JL_StickerPrint
                         // The rendered print file sits beside the original, with "print" in front
                         // of its name. It is reused if it exists. Otherwise it is rebuilt below
                         // from the original image.
-                        string print = this.path + "\\print" + itme.Path;
+                        string print = this.path + "\\print" + item.Path;
                         string printfile = PublicHelp.CutImgeFile + "\\print" + newname;
                         if (File.Exists(print))
                         {
@@ -107,7 +107,7 @@ namespace JL_StickerPrint
                         msg.pic = newname;
                         msg.ImgPath = img;
                         msg.PrintPath = printfile;
-                        msg.PrintCode = PublicHelp.GetLangurgeString("重打") + "-" + i.ToString("D4");
+                        msg.PrintCode = PublicHelp.GetLanguageString("重打") + "-" + i.ToString("D4");
                         if (!File.Exists(printfile))
                         {
                             System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(path);
@@ -153,14 +153,14 @@ namespace JL_StickerPrint
             // The selection is copied because removing items below changes lb.SelectedItems during
             // the loop.
             ObservableCollection<MyItem> selectedItems = new ObservableCollection<MyItem>();
-            foreach (MyItem itme in lb.SelectedItems)
+            foreach (MyItem item in lb.SelectedItems)
             {
-                selectedItems.Add(itme);
+                selectedItems.Add(item);
             }
-            foreach (MyItem itme in selectedItems)
+            foreach (MyItem item in selectedItems)
             {
-                string path = itme.Path;
-                string src = itme.IMGSOUCE.UriSource.LocalPath.ToString();
+                string path = item.Path;
+                string src = item.IMGSOUCE.UriSource.LocalPath;
                 string printfile = PublicHelp.CutImgeFile + "\\print" + path;
                 string[] actions = path.Split('_');
                 DirectoryInfo folder = new DirectoryInfo(this.path);
@@ -187,7 +187,7 @@ namespace JL_StickerPrint
                     // deleventhandle must be subscribed before deleting, or this call throws.
                     deleventhandle.Invoke(msg);
                 }
-                Items.Remove(itme);
+                Items.Remove(item);
             }
         }
         /// <summary>
@@ -267,11 +267,11 @@ namespace JL_StickerPrint
                         myItem.IMGSOUCE.Freeze();
                         if (PublicHelp.Missonlist.IndexOf(item) == 0)
                         {
-                            myItem.Handle = PublicHelp.GetLangurgeString("正在打印");
+                            myItem.Handle = PublicHelp.GetLanguageString("正在打印");
                         }
                         else
                         {
-                            myItem.Handle = PublicHelp.GetLangurgeString("等待打印");
+                            myItem.Handle = PublicHelp.GetLanguageString("等待打印");
                         }
                         myItem.ID = actions[4];
                         myItem.Time = mission.CreationTime.ToString("yyyy-MM-dd HH:mm:ss");
@@ -418,11 +418,11 @@ namespace JL_StickerPrint
                         {
                             if (PublicHelp.Missonlist.Find(t => t.imgmsg.ImgPath == NextFile.FullName) != null)
                             {
-                                myItem.Handle = PublicHelp.GetLangurgeString("正在打印");
+                                myItem.Handle = PublicHelp.GetLanguageString("正在打印");
                             }
                             else
                             {
-                                myItem.Handle = PublicHelp.GetLangurgeString("打印完成");
+                                myItem.Handle = PublicHelp.GetLanguageString("打印完成");
                             }
                         }
                         myItem.ID = actions[4];
@@ -566,51 +566,51 @@ namespace JL_StickerPrint
             {
                 foreach (var item in Items)
                 {
-                    if (item.Handle == PublicHelp.GetLangurgeString("正在打印"))
+                    if (item.Handle == PublicHelp.GetLanguageString("正在打印"))
                     {
                         // A job counts as finished once its ID is in MissonEndlist. Only the head
                         // of Missonlist counts as printing.
                         if (PublicHelp.MissonEndlist.Find(x => x.imgmsg.MissonID == item.ID) != null)//该任务已经打印完成
                         {
-                            item.Handle = PublicHelp.GetLangurgeString("打印完成");
+                            item.Handle = PublicHelp.GetLanguageString("打印完成");
                         }
                     }
-                    if (item.Handle == PublicHelp.GetLangurgeString("等待打印"))
+                    if (item.Handle == PublicHelp.GetLanguageString("等待打印"))
                     {
                         if (PublicHelp.Missonlist.FindIndex(x => x.imgmsg.MissonID == item.ID) == 0)//该任务已经进入打印列表的
                         {
-                            item.Handle = PublicHelp.GetLangurgeString("正在打印");
+                            item.Handle = PublicHelp.GetLanguageString("正在打印");
                         }
                         else
                         {
                             if (PublicHelp.MissonEndlist.Find(x => x.imgmsg.MissonID == item.ID) != null)//该任务已经打印完成
                             {
-                                item.Handle = PublicHelp.GetLangurgeString("打印完成");
+                                item.Handle = PublicHelp.GetLanguageString("打印完成");
                             }
                         }
                     }
                     // A finished card moves back to printing if its ID is anywhere in Missonlist.
                     // This covers jobs that were reprinted or moved to the front.
-                    if (item.Handle == PublicHelp.GetLangurgeString("打印完成"))
+                    if (item.Handle == PublicHelp.GetLanguageString("打印完成"))
                     {
                         if (PublicHelp.Missonlist.FindIndex(x => x.imgmsg.MissonID == item.ID) == 0)//该任务已经进入打印列表的
                         {
-                            item.Handle = PublicHelp.GetLangurgeString("正在打印");
+                            item.Handle = PublicHelp.GetLanguageString("正在打印");
                         }
 
                         else if (PublicHelp.Missonlist.Find(x => x.imgmsg.MissonID == item.ID) != null)//该任务在打印列表中
                         { 
-                            item.Handle = PublicHelp.GetLangurgeString("正在打印");
+                            item.Handle = PublicHelp.GetLanguageString("正在打印");
                         }
                         else
                         {
                             if (PublicHelp.MissonEndlist.Find(x => x.imgmsg.MissonID == item.ID) != null)//该任务已经打印完成
                             {
-                                item.Handle = PublicHelp.GetLangurgeString("打印完成");
+                                item.Handle = PublicHelp.GetLanguageString("打印完成");
                             }
                             else if (PublicHelp.MissonOtherlist.Find(x => x.MissonID == item.ID) != null)//该任务在等待列表中
                             {
-                                item.Handle = PublicHelp.GetLangurgeString("等待打印");
+                                item.Handle = PublicHelp.GetLanguageString("等待打印");
                             }
                         }
                     }
@@ -784,13 +784,13 @@ namespace JL_StickerPrint
 
                 // The item is taken now because the selection may change before the dialog is
                 // confirmed.
-                MyItem itme = lb.SelectedItems[0] as MyItem;
+                MyItem item = lb.SelectedItems[0] as MyItem;
                 QustionForm p = new QustionForm();
                 p.SetMSG("提示", "请确认已把需要切割的相纸放入切割机；请确认选中的图片为需要重新切割的图片", true);
                 p.eventhandle += () =>
                 {
-                    string path = itme.Path;
-                    string src = itme.IMGSOUCE.UriSource.LocalPath.ToString();
+                    string path = item.Path;
+                    string src = item.IMGSOUCE.UriSource.LocalPath;
                     // A source path containing "test" sends a fixed cut message for the test image
                     // instead of one built from a job name.
                     if (src.Contains("test"))
@@ -901,10 +901,10 @@ namespace JL_StickerPrint
                 {
                     // The button sits inside a card template, so its DataContext is the MyItem of
                     // that card.
-                    var itme = (MyItem)((Button)sender).DataContext;
+                    var item = (MyItem)((Button)sender).DataContext;
                     // Only the mission ID goes to the opener, which does the reordering. The list
                     // is then reloaded to show the new order.
-                    UpHandleEvent?.Invoke(itme.ID);
+                    UpHandleEvent?.Invoke(item.ID);
                     try
                     {
                         if (getimg != null && getimg.IsCompleted)

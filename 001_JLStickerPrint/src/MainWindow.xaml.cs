@@ -153,7 +153,7 @@ namespace JL_StickerPrint
             try
             {
                 GetNewImg();
-                if (PublicHelp.PauseMissoion || Checking || PublicHelp.Missonlist.Count > 0 || PublicHelp.MissonOtherlist.Count == 0)
+                if (PublicHelp.PauseMission || Checking || PublicHelp.Missonlist.Count > 0 || PublicHelp.MissonOtherlist.Count == 0)
                 {
                     return;
                 }
@@ -245,13 +245,13 @@ namespace JL_StickerPrint
             if (PublicHelp.DS_620Control.printmodel == -1)
             {
                 PublicHelp.PrintError = true;
-                PublicHelp.ErrorForm.SetTB(PublicHelp.GetLangurgeString("打印机未连接，请检查打印机"), "PrintErro");
+                PublicHelp.ErrorForm.SetTB(PublicHelp.GetLanguageString("打印机未连接，请检查打印机"), "PrintErro");
                 erro = "PrintErro";
             }
             else if (!PublicHelp.client.IsConnected)
             {
                 PublicHelp.CutError = true;
-                PublicHelp.ErrorForm.SetTB(PublicHelp.GetLangurgeString("当前切割机未链接，请运行切割机服务后重试"), "CutErro");
+                PublicHelp.ErrorForm.SetTB(PublicHelp.GetLanguageString("当前切割机未链接，请运行切割机服务后重试"), "CutErro");
                 erro = "CutErro";
             }
             if (erro != string.Empty)
@@ -287,7 +287,7 @@ namespace JL_StickerPrint
                 Checking = false;
                 if (!check)
                 {
-                    PublicHelp.PauseMissoion = true;
+                    PublicHelp.PauseMission = true;
                     return;
                 }
             }
@@ -297,7 +297,7 @@ namespace JL_StickerPrint
             printControl.Height = 450;
             printControl.Margin = new Thickness(10);
             printControl.imgmsg = msg;
-            printControl.SetSutus(1, msg.PrintCode);
+            printControl.SetStatus(1, msg.PrintCode);
             printControl.ActionPro(true);
             PublicHelp.Missonlist.Insert(0, printControl);
             sp.Children.Insert(0, printControl);
@@ -366,7 +366,7 @@ namespace JL_StickerPrint
                 string data1 = JsonConvert.SerializeObject(msg);
                 PublicHelp.client.Send(Encoding.UTF8.GetBytes(data1));
                 PublicHelp.log("发送切割：" + data1);
-                printControl.SetSutus(3, msg.PrintCode);
+                printControl.SetStatus(3, msg.PrintCode);
                 if (msg.action == "cut")
                 {
                     PublicHelp.CutNum++;
@@ -399,7 +399,7 @@ namespace JL_StickerPrint
                     if (PublicHelp.Missonlist.Count > 0 && PublicHelp.Missonlist[0].imgmsg.pic == msg.pic)
                     {
                         PrintControl printControl = PublicHelp.Missonlist[0];
-                        printControl.SetSutus(2, msg.PrintCode);
+                        printControl.SetStatus(2, msg.PrintCode);
                         printControl.ActionPro(false);
                         sp.Children.Remove(printControl);
                         PublicHelp.Missonlist.Remove(printControl);

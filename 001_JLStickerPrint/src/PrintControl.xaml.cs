@@ -36,12 +36,12 @@ namespace JL_StickerPrint
         /// changes nothing. Cases 0 and 1 read imgmsg.ImgPath, so imgmsg must be set first, and
         /// ImgPath must be an absolute URI.
         /// </summary>
-        public void SetSutus(int status, string ID)
+        public void SetStatus(int status, string ID)
         {
             switch (status)
             {
                 case 0:
-                    PrintSatusTxt.Text = PublicHelp.GetLangurgeString("等待打印");
+                    PrintSatusTxt.Text = PublicHelp.GetLanguageString("等待打印");
                     PrintSatusNum.Text = ID;
                     PrintSatusTxt.Foreground = new SolidColorBrush(Colors.DarkGray);
                     PrintSatusNum.Foreground = new SolidColorBrush(Colors.Black);
@@ -52,7 +52,7 @@ namespace JL_StickerPrint
                     PrintIMG.Source = new BitmapImage(new Uri(imgmsg.ImgPath));
                     break;
                 case 1:
-                    PrintSatusTxt.Text = PublicHelp.GetLangurgeString("正在打印");
+                    PrintSatusTxt.Text = PublicHelp.GetLanguageString("正在打印");
                     PrintSatusNum.Text = ID;
                     PrintSatusImg.Source = new BitmapImage(new Uri("pack://application:,,,/Img/Printing.png"));
                     var key = (Color)ColorConverter.ConvertFromString("#8AE3BD");
@@ -64,7 +64,7 @@ namespace JL_StickerPrint
                     PrintIMG.Source = new BitmapImage(new Uri(imgmsg.ImgPath));
                     break;
                 case 2:
-                    PrintSatusTxt.Text = PublicHelp.GetLangurgeString("任务完成");
+                    PrintSatusTxt.Text = PublicHelp.GetLanguageString("任务完成");
                     PrintSatusTxt.Foreground = new SolidColorBrush(Colors.DarkGray);
                     PrintSatusNum.Foreground = new SolidColorBrush(Colors.Black);
                     PrintSatusImg.Source = new BitmapImage(new Uri("pack://application:,,,/Img/PrintSucces.png"));
@@ -75,7 +75,7 @@ namespace JL_StickerPrint
                     pro.Visibility = Visibility.Collapsed;
                     break;
                 case 3:
-                    PrintSatusTxt.Text = PublicHelp.GetLangurgeString("切割中");
+                    PrintSatusTxt.Text = PublicHelp.GetLanguageString("切割中");
                     // Cutting and pausing only resume or halt a timer that ActionPro(true)
                     // created; before that they change the text alone.
                     if (timer != null)
@@ -84,7 +84,7 @@ namespace JL_StickerPrint
                     }
                     break;
                 case 4:
-                    PrintSatusTxt.Text = PublicHelp.GetLangurgeString("暂停中");
+                    PrintSatusTxt.Text = PublicHelp.GetLanguageString("暂停中");
                     if (timer != null)
                     {
                         timer.Stop();

@@ -36,9 +36,9 @@ namespace JL_StickerPrint
         /// </summary>
         public void SetMSG(string tietle, string msg, bool translate = true)
         {
-            tb.Text = Command.PublicHelp.GetLangurgeString(tietle);
+            tb.Text = Command.PublicHelp.GetLanguageString(tietle);
             if (translate)
-                tbmsg.Text = Command.PublicHelp.GetLangurgeString(msg);
+                tbmsg.Text = Command.PublicHelp.GetLanguageString(msg);
             else
             {
                 tbmsg.Text = msg;

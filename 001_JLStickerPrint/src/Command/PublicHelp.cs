@@ -92,7 +92,7 @@ namespace JL_StickerPrint.Command
         public static bool PrintError { get; set; } = false;
         public static bool CutError { get; set; } = false;
         public static bool WebError { get; set; } = false;
-        public static bool PauseMissoion { get; set; } = false;
+        public static bool PauseMission { get; set; } = false;
         public static int CutNum { get; set; }
 
         public static PrintCotroller_ds DS_620Control = new PrintCotroller_ds();
@@ -172,13 +172,13 @@ namespace JL_StickerPrint.Command
                         int bottomY = bit.Height;
                         int length = 60;
                         int arrowSize = 20;
-                        int boarder = 10;
+                        int border = 10;
                         //画竖线
-                        g.DrawLine(pen, centerX, bottomY - boarder, centerX, bottomY - length);
+                        g.DrawLine(pen, centerX, bottomY - border, centerX, bottomY - length);
                         System.Drawing.Point[] arrowHeadPoints = new System.Drawing.Point[]
                         {
                             new System.Drawing.Point(centerX - arrowSize, bottomY - arrowSize),
-                            new System.Drawing.Point(centerX, bottomY - boarder),
+                            new System.Drawing.Point(centerX, bottomY - border),
                             new System.Drawing.Point(centerX + arrowSize, bottomY - arrowSize)
                         };
                         g.DrawPolygon(pen, arrowHeadPoints);
@@ -186,33 +186,33 @@ namespace JL_StickerPrint.Command
                     else
                     {
                         // This offset uses the unscaled width, unlike the dots.
-                        int tBX = bit.Width - width - 50;
-                        int tLY = bit.Height / 2;
-                        int tl = 40;
-                        int ts = 20;
-                        int tb = 10;
-                        g.DrawLine(pen, tBX, tLY, tBX + tl, tLY);
-                        System.Drawing.Point[] tPoints = new System.Drawing.Point[]
+                        int startX = bit.Width - width - 50;
+                        int centerY = bit.Height / 2;
+                        int length = 40;
+                        int arrowSize = 20;
+                        int halfWidth = 10;
+                        g.DrawLine(pen, startX, centerY, startX + length, centerY);
+                        System.Drawing.Point[] arrowHeadPoints = new System.Drawing.Point[]
                         {
-                            new System.Drawing.Point(tBX + tl, tLY - tb),
-                            new System.Drawing.Point(tBX + tl + ts / 2, tLY),
-                            new System.Drawing.Point(tBX + tl, tLY + tb)
+                            new System.Drawing.Point(startX + length, centerY - halfWidth),
+                            new System.Drawing.Point(startX + length + arrowSize / 2, centerY),
+                            new System.Drawing.Point(startX + length, centerY + halfWidth)
                         };
-                        g.DrawPolygon(pen, tPoints);
+                        g.DrawPolygon(pen, arrowHeadPoints);
                     }
                 }
                 Font font = new Font("Arial", 32, System.Drawing.FontStyle.Bold);
-                Brush WhiteBrush = new SolidBrush(Color.Black);
+                Brush BlackBrush = new SolidBrush(Color.Black);
                 string txt = json.PrintCode;
                 SizeF txtSize = g.MeasureString(txt, font);
                 float x = (bit.Width - txtSize.Width) / 2;
                 // The code sits 30 px above the bottom edge for "6x4". The other branch places it
                 // flush with the bottom.
                 float y = bit.Height - txtSize.Height - 30;
-                g.DrawString(txt, font, WhiteBrush, x, y);
+                g.DrawString(txt, font, BlackBrush, x, y);
                 blackPen.Dispose();
                 font.Dispose();
-                WhiteBrush.Dispose();
+                BlackBrush.Dispose();
 
                 // For "6x4", an existing file at SavePath is kept and the drawn bitmap is
                 // discarded. The other branch always overwrites.
@@ -249,28 +249,28 @@ namespace JL_StickerPrint.Command
                     int bottomY = bit.Height;
                     int length = 60;
                     int arrowSize = 20;
-                    int boarder = 10;
+                    int border = 10;
                     //画竖线
-                    g.DrawLine(pen, centerX, bottomY - boarder, centerX, bottomY - length);
+                    g.DrawLine(pen, centerX, bottomY - border, centerX, bottomY - length);
                     System.Drawing.Point[] arrowHeadPoints = new System.Drawing.Point[]
                     {
                             new System.Drawing.Point(centerX - arrowSize, bottomY - arrowSize),
-                            new System.Drawing.Point(centerX, bottomY - boarder),
+                            new System.Drawing.Point(centerX, bottomY - border),
                             new System.Drawing.Point(centerX + arrowSize, bottomY - arrowSize)
                     };
                     g.DrawPolygon(pen, arrowHeadPoints);
 
                 }
                 Font font = new Font("Arial", 32, System.Drawing.FontStyle.Bold);
-                Brush WhiteBrush = new SolidBrush(Color.Black);
+                Brush BlackBrush = new SolidBrush(Color.Black);
                 string txt = json.PrintCode;
                 SizeF txtSize = g.MeasureString(txt, font);
                 float x = (bit.Width - txtSize.Width) / 2;
                 float y = bit.Height - txtSize.Height;
-                g.DrawString(txt, font, WhiteBrush, x, y);
+                g.DrawString(txt, font, BlackBrush, x, y);
                 blackPen.Dispose();
                 font.Dispose();
-                WhiteBrush.Dispose();
+                BlackBrush.Dispose();
                 bit.Save(SavePath, bit.RawFormat);
                 bit.Dispose();
             }
@@ -357,7 +357,6 @@ namespace JL_StickerPrint.Command
                 try
                 {
                     XmlDocument xmlDoc = new XmlDocument();
-                    string result = string.Empty;
                     var setting = new XmlReaderSettings();
                     setting.IgnoreComments = true;  //忽略文档里面的注释
                     using (XmlReader reader = XmlReader.Create(Environment.CurrentDirectory + "\\Control.xml", setting))
@@ -400,8 +399,8 @@ namespace JL_StickerPrint.Command
                 using (HttpClient client = new())
                 {
                     client.DefaultRequestHeaders.Add("auth-token", Token);
-                    HttpResponseMessage reponse = await client.GetAsync("https://" + EWMURL + "/api/cam/QiniuUploadToken");
-                    string responseBody = await reponse.Content.ReadAsStringAsync();
+                    HttpResponseMessage response = await client.GetAsync("https://" + EWMURL + "/api/cam/QiniuUploadToken");
+                    string responseBody = await response.Content.ReadAsStringAsync();
 
                     var QNModel = JsonConvert.DeserializeObject<UpLoadQNModel>(responseBody);
                     if (QNModel != null)
@@ -409,7 +408,6 @@ namespace JL_StickerPrint.Command
                         // Only today's log folder ("MM-dd") is uploaded. The object key adds time
                         // to the second, so uploads within the same second share a key.
                         string logPath = AppDomain.CurrentDomain.BaseDirectory + @"logs\" + DateTime.Now.Date.ToString("MM-dd") + "\\log.txt";
-                        Zone z = Zone.ZONE_CN_South;
                         string key = DateTime.Now.ToString("MM-dd-HHmmss") + "log.txt";
                         string Bucket = "YOUR_BUCKET";
                         PutPolicy putPolicy = new PutPolicy();
@@ -419,7 +417,7 @@ namespace JL_StickerPrint.Command
                         //文件将被删除的持续时间(存储文件类型有效)        
                         putPolicy.DeleteAfterDays = 7;
                         Config config = new Config();
-                        config.Zone = z;
+                        config.Zone = Zone.ZONE_CN_South;
                         // 是否使用https域名
                         config.UseHttps = true;
                         // 上传是否使用cdn加速
@@ -436,15 +434,15 @@ namespace JL_StickerPrint.Command
                             {
                                 string logtxt = "https://files.example/" + JsonConvert.DeserializeObject<LogUrlModel>(result.Text)?.key;
                                 client1.DefaultRequestHeaders.Add("auth-token", Token);
-                                string temp = JsonConvert.SerializeObject(new JL_StickerPrint.Model.PrintWebModel<LogModel>(new LogModel
+                                string temp = JsonConvert.SerializeObject(new PrintWebModel<LogModel>(new LogModel
                                 {
                                     TaskUid = Guid.NewGuid().ToString(),
                                     Text = logtxt,
                                     Ver = Assembly.GetExecutingAssembly().GetName().Version.ToString()
-                                })).ToString();
+                                }));
                                 HttpContent content = new StringContent(temp, Encoding.UTF8, "application/json");
-                                HttpResponseMessage reponse1 = await client1.PostAsync("https://" + EWMURL + "/api/cam/DeviceLog", content);
-                                string responseBody1 = await reponse1.Content.ReadAsStringAsync();
+                                HttpResponseMessage response1 = await client1.PostAsync("https://" + EWMURL + "/api/cam/DeviceLog", content);
+                                string responseBody1 = await response1.Content.ReadAsStringAsync();
                             }
                         }
                     }
@@ -797,7 +795,7 @@ namespace JL_StickerPrint.Command
         /// 根据key获取语言
         /// </summary>
         /// <param name="key"></param>
-        public static string GetLangurgeString(string key)
+        public static string GetLanguageString(string key)
         {
             try
             {

@@ -76,8 +76,8 @@ namespace JL_StickerPrint.ControlSetForm
                     try
                     {
                         DirectoryInfo di = new DirectoryInfo(PublicHelp.CutImgeFile);
-                        System.IO.FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
-                        foreach (System.IO.FileSystemInfo fsinfo in fsinfos)
+                        FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
+                        foreach (FileSystemInfo fsinfo in fsinfos)
                         {
                             if (fsinfo is DirectoryInfo)//判断是否为文件夹
                             {
@@ -91,7 +91,7 @@ namespace JL_StickerPrint.ControlSetForm
                                 // whole pass.
                                 if (!IsFileInUse(fsinfo.FullName))
                                 {
-                                    System.IO.File.Delete(fsinfo.FullName);    //删除指定文件
+                                    File.Delete(fsinfo.FullName);    //删除指定文件
                                 }
                             }
                         }
@@ -221,17 +221,17 @@ namespace JL_StickerPrint.ControlSetForm
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             ComboBoxItem com1 = new ComboBoxItem();
-            com1.Content = PublicHelp.GetLangurgeString("不清理");
+            com1.Content = PublicHelp.GetLanguageString("不清理");
             ComboBoxItem com2 = new ComboBoxItem();
-            com2.Content = PublicHelp.GetLangurgeString("每周");
+            com2.Content = PublicHelp.GetLanguageString("每周");
             ComboBoxItem com3 = new ComboBoxItem();
-            com3.Content = PublicHelp.GetLangurgeString("每月");
+            com3.Content = PublicHelp.GetLanguageString("每月");
             ComboBoxItem com11 = new ComboBoxItem();
-            com11.Content = PublicHelp.GetLangurgeString("不清理");
+            com11.Content = PublicHelp.GetLanguageString("不清理");
             ComboBoxItem com12 = new ComboBoxItem();
-            com12.Content = PublicHelp.GetLangurgeString("每周");
+            com12.Content = PublicHelp.GetLanguageString("每周");
             ComboBoxItem com13 = new ComboBoxItem();
-            com13.Content = PublicHelp.GetLangurgeString("每月");
+            com13.Content = PublicHelp.GetLanguageString("每月");
             combpic.Items.Add(com1);
             combpic.Items.Add(com2);
             combpic.Items.Add(com3);
@@ -270,8 +270,8 @@ namespace JL_StickerPrint.ControlSetForm
                         int num = Convert.ToInt32(numbimg.Text);
                         int x = 0;
                         DirectoryInfo di = new DirectoryInfo(PublicHelp.CutImgeFile);
-                        System.IO.FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
-                        foreach (System.IO.FileSystemInfo fsinfo in fsinfos)
+                        FileSystemInfo[] fsinfos = di.GetFileSystemInfos();
+                        foreach (FileSystemInfo fsinfo in fsinfos)
                         {
                             if (x >= num)
                             {
@@ -296,7 +296,7 @@ namespace JL_StickerPrint.ControlSetForm
                             }
                         }
                         QustionForm FQ2 = new QustionForm();
-                        FQ2.SetMSG("提示", PublicHelp.GetLangurgeString("清理相册成功") + "("+numbimg.Text+ ")", false);
+                        FQ2.SetMSG("提示", PublicHelp.GetLanguageString("清理相册成功") + "("+numbimg.Text+ ")", false);
                         FQ2.Show();
                   
                     }

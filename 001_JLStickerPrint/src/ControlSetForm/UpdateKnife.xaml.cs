@@ -33,7 +33,7 @@ namespace JL_StickerPrint.ControlSetForm
             }
             else
             {
-                System.Windows.MessageBox.Show(PublicHelp.GetLangurgeString("当前切割机未链接，请运行切割机服务后重试"));
+                System.Windows.MessageBox.Show(PublicHelp.GetLanguageString("当前切割机未链接，请运行切割机服务后重试"));
             }
         }
 
@@ -50,7 +50,7 @@ namespace JL_StickerPrint.ControlSetForm
             }
             else
             {
-                System.Windows.MessageBox.Show(PublicHelp.GetLangurgeString("当前切割机未链接，请运行切割机服务后重试"));
+                System.Windows.MessageBox.Show(PublicHelp.GetLanguageString("当前切割机未链接，请运行切割机服务后重试"));
             }
         }
 
