@@ -366,10 +366,10 @@ namespace JL_StickerPrint
             if (PublicHelp.client.IsConnected)
             {
                 JsonMsg msg = new JsonMsg() { action = "print", pic = filename, MissonID = "打印测试", size = "6x4", merterialType = "1" };
-                string data1 = JsonConvert.SerializeObject(msg);
-                byte[] data = Encoding.UTF8.GetBytes(data1);
+                string json = JsonConvert.SerializeObject(msg);
+                byte[] data = Encoding.UTF8.GetBytes(json);
                 PublicHelp.client.Send(data);
-                PublicHelp.log("打印测试：" + data1);
+                PublicHelp.log("打印测试：" + json);
             }
             #endregion
 
@@ -488,10 +488,10 @@ namespace JL_StickerPrint
                     JsonMsg msg = new JsonMsg() { action = "cut", pic = filename, MissonID = "打印切割测试", size = "6x4", merterialType = "1" };
                     PublicHelp.CutNum++;
                     PublicHelp.SetXML("切割设置", "CutNumb", PublicHelp.CutNum.ToString());
-                    string data1 = JsonConvert.SerializeObject(msg);
-                    byte[] data = Encoding.UTF8.GetBytes(data1);
+                    string json = JsonConvert.SerializeObject(msg);
+                    byte[] data = Encoding.UTF8.GetBytes(json);
                     PublicHelp.client.Send(data);
-                    PublicHelp.log("打印并切割测试：" + data1);
+                    PublicHelp.log("打印并切割测试：" + json);
                 }
             }
             catch (Exception ex) { PublicHelp.log("打印并切割测试失败" + ex.Message); }
@@ -752,8 +752,8 @@ namespace JL_StickerPrint
                 if (PublicHelp.client.IsConnected)
                 {
                     JsonMsg msg = new JsonMsg() { action = "quit" };
-                    string data1 = JsonConvert.SerializeObject(msg);
-                    byte[] data = Encoding.UTF8.GetBytes(data1);
+                    string json = JsonConvert.SerializeObject(msg);
+                    byte[] data = Encoding.UTF8.GetBytes(json);
                     PublicHelp.client.Send(data);
                     string localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
                     string filePath = localPath + @"\Programs\project-quaneza\打印切割一体机.exe";
@@ -867,8 +867,8 @@ namespace JL_StickerPrint
             if (PublicHelp.client.IsConnected)
             {
                 JsonMsg msg = new JsonMsg() { action = "paperout", time = 5 };
-                string data1 = JsonConvert.SerializeObject(msg);
-                byte[] data = Encoding.UTF8.GetBytes(data1);
+                string json = JsonConvert.SerializeObject(msg);
+                byte[] data = Encoding.UTF8.GetBytes(json);
                 PublicHelp.client.Send(data);
             }
             else

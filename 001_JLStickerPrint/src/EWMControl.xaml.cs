@@ -73,8 +73,8 @@ namespace JL_StickerPrint
             {
                 //将Bitmap转换为BitmapImage
                 IntPtr imgPtr = bitmap.GetHbitmap();
-                System.Windows.Media.Imaging.BitmapSource bitmapsource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
-                imgPtr, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                BitmapSource bitmapsource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(
+                imgPtr, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
                 DeleteObject(imgPtr);
                 ewm.Source = bitmapsource;
                 // The label and MissionCode are updated only after the image was set, so they

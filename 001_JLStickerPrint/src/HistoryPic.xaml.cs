@@ -244,9 +244,9 @@ namespace JL_StickerPrint
                         {
                             continue;
                         }
-                        // getimgb is set when the window closes. Checking it before each card lets
+                        // stopGetIMG is set when the window closes. Checking it before each card lets
                         // the closing handler's await finish early.
-                        if (getimgb)
+                        if (stopGetIMG)
                         {
                             this.Dispatcher.Invoke(() =>
                             {
@@ -315,7 +315,7 @@ namespace JL_StickerPrint
                         {
                             continue;
                         }
-                        if (getimgb)
+                        if (stopGetIMG)
                         {
                             this.Dispatcher.Invoke(() =>
                             {
@@ -391,7 +391,7 @@ namespace JL_StickerPrint
                             Items.FirstOrDefault(t => t.ID == actions[4]).PicNumb++;
                             continue;
                         }
-                        if (getimgb)
+                        if (stopGetIMG)
                         {
 
                             this.Dispatcher.Invoke(() =>
@@ -745,7 +745,7 @@ namespace JL_StickerPrint
             // end of the list.
             e.Handled = true;
         }
-        bool getimgb = false;
+        bool stopGetIMG = false;
         Command.Waitting waitting = null;
 
         private async void Window_Closing(object sender, CancelEventArgs e)
@@ -754,7 +754,7 @@ namespace JL_StickerPrint
             timer = null;
             // The stop flag is set before awaiting the loader, so a running GetIMG returns at its
             // next check instead of finishing a full page.
-            getimgb = true;
+            stopGetIMG = true;
             await getimg;
             getimg.Dispose();
         }

@@ -101,17 +101,17 @@ namespace JL_StickerPrint
         /// </summary>
         private void Button_Click_8(object sender, RoutedEventArgs e)
         {
-            QustionForm WindowInfomation = new QustionForm();
-            WindowInfomation.SetMSG("提示", "您确定要打开切割机服务吗");
-            WindowInfomation.eventhandle += async delegate
+            QustionForm WindowInformation = new QustionForm();
+            WindowInformation.SetMSG("提示", "您确定要打开切割机服务吗");
+            WindowInformation.eventhandle += async delegate
             {
                 // Failures here are ignored, whether the program cannot start or CutPort is not a
                 // number, so the lock screen stays unchanged.
                 try
                 {
-                    string path = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                    string temp = path + @"\Programs\project-quaneza\打印切割一体机.exe";
-                    System.Diagnostics.Process.Start(temp);
+                    string localPath = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
+                    string filePath = localPath + @"\Programs\project-quaneza\打印切割一体机.exe";
+                    System.Diagnostics.Process.Start(filePath);
                     // The program listens only some time after it starts, so a refused connect is
                     // tried again once a second, up to ten times.
                     for (int i = 0; i < 10 && !await Command.PublicHelp.client.ConnectAsync(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, int.Parse(Command.PublicHelp.CutPort))); i++)
@@ -125,7 +125,7 @@ namespace JL_StickerPrint
                 {
                 }
             };
-            WindowInfomation.Show();
+            WindowInformation.Show();
         }
     }
 }

@@ -363,9 +363,9 @@ namespace JL_StickerPrint
             JsonMsg msg = printControl.imgmsg;
             try
             {
-                string data1 = JsonConvert.SerializeObject(msg);
-                PublicHelp.client.Send(Encoding.UTF8.GetBytes(data1));
-                PublicHelp.log("发送切割：" + data1);
+                string json = JsonConvert.SerializeObject(msg);
+                PublicHelp.client.Send(Encoding.UTF8.GetBytes(json));
+                PublicHelp.log("发送切割：" + json);
                 printControl.SetStatus(3, msg.PrintCode);
                 if (msg.action == "cut")
                 {

@@ -52,13 +52,13 @@ namespace JL_StickerPrint
             }
             else
             {
-                QustionForm WindowInfomation = new QustionForm();
-                WindowInfomation.SetMSG("提示", "密码错误");
+                QustionForm WindowInformation = new QustionForm();
+                WindowInformation.SetMSG("提示", "密码错误");
                 // Both boxes are cleared before the modal message, so a wrong password never stays
                 // on screen in either mode.
                 passtext.Clear();
                 passtextmw.Clear();
-                WindowInfomation.ShowDialog();
+                WindowInformation.ShowDialog();
             }
         }
         /// <summary>

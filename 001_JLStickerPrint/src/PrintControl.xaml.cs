@@ -20,13 +20,13 @@ namespace JL_StickerPrint
         public PrintControl()
         {
             InitializeComponent();
-            sizi = new ControlSize();
+            size = new ControlSize();
             ImageBrush imgbrush = new ImageBrush();
             imgbrush.ImageSource = new BitmapImage(new Uri(AppDomain.CurrentDomain.BaseDirectory + "Img\\PhotoBG.png"));
             PhotoBG.Background = imgbrush;
         }
 
-        public ControlSize sizi { get; set; }
+        public ControlSize size { get; set; }
 
         public JsonMsg imgmsg { get; set; }
 

@@ -3,7 +3,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Media;
 using System.Windows.Threading;
 using System;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace JL_StickerPrint.Command
 {

@@ -132,13 +132,13 @@ namespace JL_StickerPrint.HistoryForm
         {
             Items = new System.Collections.ObjectModel.ObservableCollection<MyItem>();
             //构造date 大约12月
-            c.SelectedIndex = System.DateTime.Now.Month - 1;
+            c.SelectedIndex = DateTime.Now.Month - 1;
             // Binding to this window is what lets the ListBox reach Items.
             this.DataContext = this;
             GetMissionCount();
             // Today's day number minus one is its index, because cells are added in order from day
             // 1.
-            lb.SelectedIndex = System.DateTime.Now.Day - 1;
+            lb.SelectedIndex = DateTime.Now.Day - 1;
         }
         /// <summary>
         /// 获取所选日期
