@@ -141,7 +141,7 @@ namespace JL_StickerPrint
             Model.SelectedIndex = Convert.ToInt32(PublicHelp.GetXMLNode("test", "localdeviceType"));
             language.SelectedIndex = Convert.ToInt32(PublicHelp.LanguageModel);
             localtoken.Password= PublicHelp.GetXMLNode("test", "localtoken");
-            textlocal.Password = PublicHelp.text;
+            textlocal.Password = PublicHelp.LockPassword;
 
             PrintPoint.Content = PublicHelp.PrintNum - PublicHelp.PrintTZNum;
             cutnumb.Content = PublicHelp.CutNum.ToString() + "/2000";
@@ -957,14 +957,14 @@ namespace JL_StickerPrint
                 qf.Show();
                 return;
             }
-            PublicHelp.text = text;
-            SetXML("test", "test", PublicHelp.text);
+            PublicHelp.LockPassword = text;
+            SetXML("test", "test", PublicHelp.LockPassword);
             try
             {
                 using (var client = new HttpClient())
                 {
                     client.DefaultRequestHeaders.Add("auth-token", PublicHelp.Token);
-                    var response = await client.GetAsync("https://" + PublicHelp.EWMURL + "/api/cam/DeviceLockScreenPwd?password=" + PublicHelp.text);
+                    var response = await client.GetAsync("https://" + PublicHelp.EWMURL + "/api/cam/DeviceLockScreenPwd?password=" + PublicHelp.LockPassword);
                     response.EnsureSuccessStatusCode();
                     var responseBody = await response.Content.ReadAsStringAsync();
                     if (responseBody.Contains("success"))

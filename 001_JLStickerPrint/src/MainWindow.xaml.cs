@@ -89,7 +89,7 @@ namespace JL_StickerPrint
                 Directory.CreateDirectory(PublicHelp.ImgeFile);
                 Directory.CreateDirectory(PublicHelp.CutImgeFile);
                 PublicHelp.EWMURL = PublicHelp.GetXMLNode("后台地址", "URL");
-                PublicHelp.text = PublicHelp.GetXMLNode("test", "test");
+                PublicHelp.LockPassword = PublicHelp.GetXMLNode("test", "test");
                 PublicHelp.LanguageModel = PublicHelp.GetXMLNode("test", "Lan");
                 PublicHelp.EwmModel = PublicHelp.GetXMLNode("test", "localdeviceType");
                 PublicHelp.PIC = Convert.ToInt32(PublicHelp.GetXMLNode("定时配置", "PIC"));

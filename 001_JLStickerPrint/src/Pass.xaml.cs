@@ -37,7 +37,7 @@ namespace JL_StickerPrint
             // Read from whichever box is visible, since the plain-text box can hold the current
             // input after the display mode is switched.
             string PassStr = passtext.Visibility == Visibility.Visible ? passtext.Password.Trim() : passtextmw.Text.Trim();
-            if (PassStr == Command.PublicHelp.text)
+            if (PassStr == Command.PublicHelp.LockPassword)
             {
                 //进入设置模式
                 eventhandle();

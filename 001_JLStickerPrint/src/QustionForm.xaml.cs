@@ -34,9 +34,9 @@ namespace JL_StickerPrint
         /// The title is always translated; pass translate false when msg is already final text,
         /// such as a dynamic value.
         /// </summary>
-        public void SetMSG(string tietle, string msg, bool translate = true)
+        public void SetMSG(string title, string msg, bool translate = true)
         {
-            tb.Text = Command.PublicHelp.GetLanguageString(tietle);
+            tb.Text = Command.PublicHelp.GetLanguageString(title);
             if (translate)
                 tbmsg.Text = Command.PublicHelp.GetLanguageString(msg);
             else

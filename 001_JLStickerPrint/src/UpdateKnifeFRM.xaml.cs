@@ -33,9 +33,9 @@ namespace JL_StickerPrint
         /// <summary>
         /// The title is always translated; msg is shown as given when translate is false.
         /// </summary>
-        public void SetMSG(string tietle, string msg, bool translate = true)
+        public void SetMSG(string title, string msg, bool translate = true)
         {
-            tb.Text = Command.PublicHelp.GetLanguageString(tietle);
+            tb.Text = Command.PublicHelp.GetLanguageString(title);
             if (translate)
                 tbmsg.Text = Command.PublicHelp.GetLanguageString(msg);
             else

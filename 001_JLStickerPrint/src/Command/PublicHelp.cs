@@ -66,7 +66,7 @@ namespace JL_StickerPrint.Command
         public static string WaitTime { get; set; }
         public static string CutImgeFile { get; set; }
         public static string ImgeFile { get; set; }
-        public static string text { get; set; } = "";
+        public static string LockPassword { get; set; } = "";
         public static string EWMURL { get; set; }
         public static int PIC { get; set; }
         public static int LOG { get; set; }
