@@ -504,8 +504,8 @@ namespace JL_StickerPrint
             }
             float pWidth = 399.11f;
             float pHeight = 597.33f;
-            float x = (((float)413 - pWidth) / 2);
-            float y = (((float)618 - pHeight) / 2);
+            float x = (413 - pWidth) / 2;
+            float y = (618 - pHeight) / 2;
 
             e.Graphics.DrawImage(img, x, y, pWidth, pHeight);
             e.HasMorePages = false;

@@ -320,8 +320,8 @@ namespace JL_StickerPrint
                         pr.PrintPage += (object sender, PrintPageEventArgs e) =>
                         {
                             //与打印测试相同的边距
-                            float x = (((float)413 - 399.11f) / 2);
-                            float y = (((float)618 - 597.33f) / 2);
+                            float x = (413 - 399.11f) / 2;
+                            float y = (618 - 597.33f) / 2;
                             e.Graphics.DrawImage(img, x, y, e.PageBounds.Width - 2 * x, e.PageBounds.Height - 2 * y);
                             e.HasMorePages = false;
                         };

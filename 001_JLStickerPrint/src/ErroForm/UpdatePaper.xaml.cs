@@ -21,7 +21,7 @@ namespace JL_StickerPrint.ErroForm
         private void Button_Click_8(object sender, RoutedEventArgs e)
         {
             // The CheckBox is not set to three-state, so IsChecked holds true or false here.
-            if (cb.IsChecked.Value == true)
+            if (cb.IsChecked.Value)
             {
                 this.Close();
             }
