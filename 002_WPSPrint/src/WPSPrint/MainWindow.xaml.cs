@@ -514,7 +514,7 @@ namespace WPSPrint
                     PrintPageTotal = 400,
                 };
 
-                string temp = JsonConvert.SerializeObject(new
+                string statusArgument = JsonConvert.SerializeObject(new
                 {
                     items = 8,
                     value = WebSocketMSG
@@ -522,7 +522,7 @@ namespace WPSPrint
                 string status = JsonConvert.SerializeObject(new
                 {
 
-                    arguments = new string[] { temp },
+                    arguments = new string[] { statusArgument },
                     invocationId = "0",
                     target = "DevStatus",
                     type = 1
@@ -553,7 +553,7 @@ namespace WPSPrint
         }
         private void Heart_Tick(object sender, EventArgs e)
         {
-            var Hearttest = JsonConvert.SerializeObject(new
+            var heartbeat = JsonConvert.SerializeObject(new
             {
 
                 arguments = new string[] { DeviceToken },
@@ -561,7 +561,7 @@ namespace WPSPrint
                 target = "DevOnline",
                 type = 1
             });
-            var buffer = Encoding.UTF8.GetBytes(Hearttest + char.ConvertFromUtf32(30));
+            var buffer = Encoding.UTF8.GetBytes(heartbeat + char.ConvertFromUtf32(30));
             if (ws != null && ws.State == WebSocketState.Open)
             {
                 ws.SendAsync(new ArraySegment<byte>(buffer), WebSocketMessageType.Text, true, CancellationToken.None);
@@ -610,8 +610,8 @@ namespace WPSPrint
                                     string taskUid = JObject.Parse(JObject.Parse(item)["arguments"][0] + "")["taskUid"].ToString();
                                     using WebClient webclient = new WebClient();
                                     using Stream imgstream = webclient.OpenRead(url);
-                                    using Bitmap b1 = new Bitmap(imgstream);
-                                    b1.Save(Path + "\\0_1_True_False_" + Guid.NewGuid().ToString() + ".png", b1.RawFormat);
+                                    using Bitmap bitmap = new Bitmap(imgstream);
+                                    bitmap.Save(Path + "\\0_1_True_False_" + Guid.NewGuid().ToString() + ".png", bitmap.RawFormat);
 
                                 }
                             }
