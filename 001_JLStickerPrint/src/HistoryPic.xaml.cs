@@ -29,7 +29,7 @@ namespace JL_StickerPrint
     /// </summary>
     public partial class HistoryPic : Window
     {
-        public delegate void CanleHandle();
+        public delegate void CancelHandle();
         public delegate void Handle(JsonMsg msg);
         public delegate void UpHandle(string MissionID);
         public delegate void delHandle(JsonMsg msg);
@@ -632,12 +632,12 @@ namespace JL_StickerPrint
                 }
             }
         }
-        public event CanleHandle Canleeventhandle;
+        public event CancelHandle Canceleventhandle;
         private void Button_Click_13(object sender, RoutedEventArgs e)
         {
-            if (Canleeventhandle != null)
+            if (Canceleventhandle != null)
             {
-                Canleeventhandle();
+                Canceleventhandle();
             }
             this.Close();
         }

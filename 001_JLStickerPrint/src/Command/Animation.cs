@@ -98,11 +98,11 @@ namespace JL_StickerPrint.Command
         /// <param name="element">执行动画元素</param>
         /// <param name="Sizefrom">大小开始</param>
         /// <param name="Sizeto">大小结束</param>
-        /// <param name="anglefrom">角度开始</param>
-        /// <param name="angleto">角度结束</param>
+        /// <param name="xfrom">横坐标开始</param>
+        /// <param name="xto">横坐标结束</param>
         /// <param name="time">动画时间</param>
         /// <param name="completed">执行结束</param>
-        public void ScaleEasingAnimationShow(UIElement element, double Sizefrom, double Sizeto, int anglefrom, int angleto, TimeSpan time, EventHandler completed)
+        public void ScaleEasingAnimationShow(UIElement element, double Sizefrom, double Sizeto, int xfrom, int xto, TimeSpan time, EventHandler completed)
         {
             // The scale is applied before the translation in the group, so the X offset is not
             // scaled.
@@ -115,21 +115,19 @@ namespace JL_StickerPrint.Command
             element.RenderTransform = group;//设置缩放中心
             element.RenderTransformOrigin = new Point(0.5, 0.5);
 
-            DoubleAnimation widthAnim = new DoubleAnimation() { From = Sizefrom, To = Sizeto, Duration = time };//大小动画
+            DoubleAnimation sizeAnim = new DoubleAnimation() { From = Sizefrom, To = Sizeto, Duration = time };//大小动画
 
 
 
-            // Despite the parameter names, anglefrom/angleto drive the X translation, not a
-            // rotation.
-            DoubleAnimation dxy = new DoubleAnimation() { From = anglefrom, To = angleto, Duration = time };//坐标动画
+            DoubleAnimation dxy = new DoubleAnimation() { From = xfrom, To = xto, Duration = time };//坐标动画
             // The completion handler is attached to the X-move animation before it starts, since the
             // running clock copies the handlers then; all animations share the same time, so it
             // fires when the scaling ends too.
             if (completed != null) dxy.Completed += completed;//事件结束时触发
             transform.BeginAnimation(TranslateTransform.XProperty, dxy);//动画开始
 
-            scale.BeginAnimation(ScaleTransform.ScaleXProperty, widthAnim);//放大动画
-            scale.BeginAnimation(ScaleTransform.ScaleYProperty, widthAnim);//放大动画
+            scale.BeginAnimation(ScaleTransform.ScaleXProperty, sizeAnim);//放大动画
+            scale.BeginAnimation(ScaleTransform.ScaleYProperty, sizeAnim);//放大动画
         }
     }
 }
